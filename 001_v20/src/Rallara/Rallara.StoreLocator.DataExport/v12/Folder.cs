@@ -1,0 +1,23 @@
+namespace Rallara.StoreLocator.DataExport.v12
+{
+	using System.Collections.Generic;
+	using System.Runtime.Serialization;
+
+    [DataContract(Name = "Folder", Namespace = "http://retail.example/storeservices/1.2/")]
+    public class Folder
+    {
+        [DataMember]
+        public string Url { get; set; }
+        [DataMember]
+        public string PictureMedium { get; set; }
+        [DataMember]
+        public string PictureSmall { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+    }
+
+    [CollectionDataContract(Name = "ArrayOfFolder", ItemName = "Folder", Namespace = "http://retail.example/storeservices/1.2/")]
+    public class Folders : List<Folder>
+    {
+    }
+}

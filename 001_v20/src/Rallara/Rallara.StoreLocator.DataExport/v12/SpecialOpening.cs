@@ -1,0 +1,27 @@
+namespace Rallara.StoreLocator.DataExport.v12
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+    using System.Runtime.Serialization;
+
+    [DataContract(Name = "SpecialOpening", Namespace = "http://retail.example/storeservices/1.2/")]
+    public class SpecialOpening
+    {
+        [DataMember(Order = 1, Name = "id")]
+        public int Id { get; set; }
+        [DataMember(Order = 2, Name = "date")]
+        public DateTime Date { get; set; }
+        [DataMember(Order = 2, Name = "description")]
+        public string Description { get; set; }
+        [DataMember(Order = 2, Name = "from")]
+        public string From { get; set; }
+        [DataMember(Order = 2, Name = "to")]
+        public string To { get; set; }
+    }
+
+    [CollectionDataContract(Name = "ArrayOfSpecialOpening", ItemName = "SpecialOpening", Namespace = "http://retail.example/storeservices/1.2/")]
+    public class SpecialOpenings : List<SpecialOpening>
+    {
+    }
+}

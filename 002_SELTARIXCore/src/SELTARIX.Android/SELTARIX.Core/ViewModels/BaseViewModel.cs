@@ -1,0 +1,332 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Widget;
+using Rallara.StoreLocator.DataExport.v20;
+using Newtonsoft.Json;
+using SQLite;
+using SELTARIX.Core.Models.Cache;
+using System.Net.Http;
+using ModernHttpClient;
+
+namespace SELTARIX.Core.ViewModels
+{
+    public class BaseViewModel
+    {
+        public const string CACHE_DB_NAME = "VDCacheStore.db";
+        public string DbKey { get; set; }
+
+        protected string CacheKey
+        {
+            get { return string.Format("{0}_{1}", GetType(), DbKey); }
+        }
+        public bool IsLoading { get; set; }
+        protected object LoadLock;
+        public void ReportError(string error)
+        {
+        }
+        private JsonCacheObject DbLoad(string cacheKey)
+        {
+            try
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                db.CreateTable<JsonCacheObject>();
+                var result = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: DbLoad: " + ex.Message);
+            }
+            return null;
+        }
+
+        private ScannedItem DbLoadScan(string cacheKey)
+        {
+            try
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                db.CreateTable<ScannedItem>();
+                var result = db.Table<ScannedItem>().FirstOrDefault(x => x.Id == cacheKey);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: DbLoad: " + ex.Message);
+            }
+            return null;
+        }
+
+        public void DbDelete(string cacheKey)
+        {
+            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+            db.BeginTransaction();
+            db.CreateTable<JsonCacheObject>();
+            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+            var d = db.Delete(jsonCacheObject);
+            var u = db.Update(jsonCacheObject);
+            db.Commit();
+        }
+
+        static readonly object _dbLock = new object();
+        public void DbSave(string cacheKey, string json, DateTime cacheTTL)
+        {
+            lock (_dbLock)
+            {          
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                db.BeginTransaction();
+
+                db.CreateTable<JsonCacheObject>();
+                var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+                if (jsonCacheObject == null)
+                {
+                    var i = db.Insert(
+                        new JsonCacheObject { CacheKey = cacheKey, CacheTTL = cacheTTL, JsonText = json });
+                }
+                else
+                {
+                    jsonCacheObject.CacheTTL = cacheTTL;
+                    jsonCacheObject.JsonText = json;
+                    var u = db.Update(jsonCacheObject);
+                }
+                db.Commit();
+            }
+        }
+        public void DbSaveScan(string cacheKey, BarcodeScanResponse json, DateTime cacheTTL, string barCode)
+        {
+            lock (_dbLock)
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                db.BeginTransaction();
+
+                db.CreateTable<ScannedItem>();
+                var jsonCacheObject = db.Table<ScannedItem>().FirstOrDefault(x => x.Id == barCode);
+                if (jsonCacheObject == null)
+                {
+                    if (json.GiftCardResult != null || json.FredHopperResult != null)
+                    {
+                        if (json.GiftCardResult != null)
+                        {
+                            var i = db.Insert(
+                        new ScannedItem
+                        {
+                            Id = barCode,
+                            BarcodeType = json.BarcodeType.ToString(),
+                            Saldo = json.GiftCardResult.Saldo.ToString(),
+                            ValidTill = json.GiftCardResult.ValidTill.ToLongDateString(),
+                            ResponseCode = json.ResponseCode,
+                            ResponseMessage = json.ResponseMessage,
+                            ScanDate = DateTime.Now.GetFormattedDate()
+                        });
+                        }
+                        else
+                        {
+                            var i = db.Insert(
+                       new ScannedItem
+                       {
+                           Id = barCode,
+                           BarcodeType = json.BarcodeType.ToString(),
+                           Saldo = null,
+                           ValidTill = null,
+                           ResponseCode = json.ResponseCode,
+                           ResponseMessage = json.ResponseMessage,
+                           ScanDate = DateTime.Now.GetFormattedDate()
+                       });
+                        }
+                    }
+                }
+                db.Commit();
+            }
+        }
+        public void DbSaveCustomer(string cacheKey, String json, DateTime cacheTTL)
+        {
+            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+            db.BeginTransaction();
+            db.CreateTable<Customer>();
+            var jsonCacheObject = db.Table<Customer>().FirstOrDefault();
+            if (jsonCacheObject == null)
+            {
+                var i = db.Insert(json);
+            }
+            db.Commit();
+        }
+
+        public JsonCacheObject DbLoadCustomer(string cacheKey)
+        {
+            return DbLoad(cacheKey);
+        }
+
+        public void DbSaveNegotiationToken(string cacheKey, String token)
+        {
+            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+            db.BeginTransaction();
+            db.CreateTable<JsonCacheObject>();
+            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+            if (jsonCacheObject == null)
+            {
+                var i = db.Insert(
+                    new JsonCacheObject { CacheKey = cacheKey, CacheTTL = DateTime.MinValue, JsonText = token });
+            }
+            db.Commit();
+        }
+
+        public string DbNegotiationLoad(string cacheKey)
+        {
+            try
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                var result = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+                return result.JsonText;
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: DbLoad: " + ex.Message);
+            }
+            return null;
+        }
+
+
+        public void DbSaveSessionToken(string cacheKey, string token)
+        {
+            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+            db.BeginTransaction();
+            db.CreateTable<JsonCacheObject>();
+            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+            if (jsonCacheObject == null)
+            {
+                var i = db.Insert(new JsonCacheObject { CacheKey = cacheKey, CacheTTL = DateTime.MinValue, JsonText = token });
+                db.Commit();
+            }
+            else
+            {
+                jsonCacheObject.CacheKey = cacheKey;
+                jsonCacheObject.CacheTTL = DateTime.MinValue;
+                jsonCacheObject.JsonText = token;
+                var u = db.Update(jsonCacheObject);
+                db.Commit();
+            }
+        }
+
+        public string DbSessionTokenLoad(string cacheKey)
+        {
+            try
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                var result = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+                return result.JsonText;
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: DbSessionTokenLoad: " + ex.Message);
+            }
+            return null;
+        }
+
+        public void DbSaveVouchers(string cacheKey, String json, DateTime cacheTTL)
+        {
+            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+            db.BeginTransaction();
+            db.CreateTable<Voucher>();
+            var jsonCacheObject = db.Table<Voucher>().FirstOrDefault();
+            if (jsonCacheObject == null)
+            {
+                var i = db.Insert(
+                    new JsonCacheObject { CacheKey = cacheKey, CacheTTL = cacheTTL, JsonText = json });
+            }
+            db.Commit();
+        }
+
+        #region Webcode
+        public void WebAsyncLoad(string url, Action<string, string, bool> responseJsonHandler, string dbKey = "", bool useCache = true)
+        {
+            if (string.IsNullOrEmpty(dbKey))
+                DbKey = "empty";
+
+            var cacheKey = dbKey;
+
+            try
+            {
+                //load cached version
+                var jsonCacheObject = useCache == true ? DbLoad(cacheKey) : null;
+
+                if (jsonCacheObject != null && jsonCacheObject.CacheTTL > DateTime.UtcNow)
+                {
+                    responseJsonHandler(jsonCacheObject.JsonText, cacheKey, useCache);
+                    return;
+                }
+
+                Task.Factory.StartNew(async () =>
+              {
+                  await HttpRequestAsync(url, responseJsonHandler, dbKey, useCache);
+              });
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: WebAsyncLoad: " + ex.Message);
+                ResponseJsonHandler(null, null, cacheKey, responseJsonHandler);
+            }
+        }
+
+        public async Task HttpRequestAsync(string url, Action<string, string, bool> responseJsonHandler, string dbKey = "", bool useCache = true)
+        {
+            if (string.IsNullOrEmpty(dbKey))
+                DbKey = "empty";
+
+            var cacheKey = dbKey;
+
+            try
+            {
+                //load cached version
+                var jsonCacheObject = useCache == true ? DbLoad(cacheKey) : null;
+
+                if (jsonCacheObject != null && jsonCacheObject.CacheTTL > DateTime.UtcNow)
+                {
+                    responseJsonHandler(jsonCacheObject.JsonText, cacheKey, useCache);
+                    return;
+                }
+
+                var client = new HttpClient(new NativeMessageHandler());
+                try
+                {
+                    using (var stream = await client.GetStreamAsync(url))
+                    {
+                        var responseText = new StreamReader(stream).ReadToEnd();
+                        responseJsonHandler(responseText, cacheKey, true);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    responseJsonHandler(null, cacheKey, true);
+                    ReportError(string.Format("{0} : Sorry - problem seen {1}", GetType().FullName, ex.Message));
+                }
+            }
+            catch (Exception ex)
+            {
+                ReportError("Sorry - problem seen: WebAsyncLoad: " + ex.Message);
+                ResponseJsonHandler(null, null, cacheKey, responseJsonHandler);
+            }
+        }
+
+        void ResponseJsonHandler(System.Net.WebRequest webRequest, IAsyncResult asyncResult, string cacheKey, Action<string, string, bool> responseJsonHandler)
+        {
+            IsLoading = false;
+            try
+            {
+                var webResponse = webRequest.EndGetResponse(asyncResult);
+
+                using (var stream = webResponse.GetResponseStream())
+                {
+                    var responseText = new StreamReader(stream).ReadToEnd();
+                    responseJsonHandler(responseText, cacheKey, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                responseJsonHandler(null, cacheKey, true);
+                ReportError(string.Format("{0} : Sorry - problem seen {1}", GetType().FullName, ex.Message));
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,8 @@
+namespace SELTARIX.Core.Helpers {
+	
+	
+	public interface IErrorReporter {
+		
+		void ReportError(string error);
+	}
+}

@@ -1,0 +1,9 @@
+namespace SELTARIX.Core.Helpers {
+	using System;
+	
+	
+	public interface IErrorSource {
+		
+		event EventHandler<ErrorEventArgs> ErrorReported;
+	}
+}

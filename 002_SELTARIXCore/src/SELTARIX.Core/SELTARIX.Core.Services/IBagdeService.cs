@@ -1,0 +1,11 @@
+namespace SELTARIX.Core.Services {
+	
+	
+	public interface IBagdeService {
+		
+		int BadgeAmount {
+			get;
+			set;
+		}
+	}
+}

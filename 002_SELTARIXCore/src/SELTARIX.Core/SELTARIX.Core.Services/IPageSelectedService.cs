@@ -1,0 +1,12 @@
+namespace SELTARIX.Core.Services {
+	using System;
+	
+	
+	public interface IPageSelectedService {
+		
+		Type SelectedPageViewModelType {
+			get;
+			set;
+		}
+	}
+}

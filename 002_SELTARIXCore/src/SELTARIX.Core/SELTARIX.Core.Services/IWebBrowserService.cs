@@ -1,0 +1,11 @@
+namespace SELTARIX.Core.Services {
+	
+	
+	public interface IWebBrowserService {
+		
+		MyUrl Url {
+			get;
+			set;
+		}
+	}
+}

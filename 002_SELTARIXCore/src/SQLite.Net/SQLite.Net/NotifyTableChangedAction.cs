@@ -1,0 +1,7 @@
+namespace SQLite {
+	public enum NotifyTableChangedAction {
+		Insert = 0,
+		Update = 1,
+		Delete = 2,
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SELTARIX.Droid
+{
+	public class IndexedViewsAttribute : Attribute
+	{
+		public IndexedViewsAttribute(string prefix)
+		{
+		}
+	}
+}

@@ -4,7 +4,6 @@ using SELTARIX.Core.Services;
 using Newtonsoft.Json;
 using Rallara.StoreLocator.DataExport.v14;
 using System.Linq;
-using SELTARIX.Core.Pages;
 
 namespace SELTARIX.Core.ViewModels.MessageViewModels
 {

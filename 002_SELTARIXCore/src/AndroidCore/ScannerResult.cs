@@ -1,5 +1,4 @@
 using System;
-using SELTARIX.Core.ViewModels.Storelocation;
 using System.Collections.Generic;
 using SELTARIX.Core.Services;
 using System.Linq;
@@ -27,7 +26,7 @@ namespace SELTARIX.Core.ViewModels
             List<ScannedItem> scannedItems = new List<ScannedItem>();
             try
             {
-                SQLiteConnection sqlHelper = Mvx.Resolve<ISQliteHelper>().CreateConnection(CACHE_DB_NAME);
+                SQLiteConnection sqlHelper = NativeBridge.GetConnection(CACHE_DB_NAME);
                 scannedItems = sqlHelper.Table<ScannedItem>().ToList();
                 scannedItems.Sort(delegate(ScannedItem x, ScannedItem y)
                 {

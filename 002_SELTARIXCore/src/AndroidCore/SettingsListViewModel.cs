@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SELTARIX.Core.Services;
-using SELTARIX.Core.Pages;
 
 namespace SELTARIX.Core.ViewModels.SettingsViewModels
 {

@@ -1,6 +1,5 @@
 using System;
 using SELTARIX.Core.Services;
-using SELTARIX.Core.Pages.ShopBasketView;
 
 namespace SELTARIX.Core.ViewModels.ShopBasketViewModel
 {

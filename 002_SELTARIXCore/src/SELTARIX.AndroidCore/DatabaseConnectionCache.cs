@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using SQLite;
 
-namespace SELTARIX.AndroidCore
+namespace SELTARIX.Core
 {
-	class DatabaseConnectionCache
+	class NativeBridge
 	{
 		static readonly Dictionary<string, SQLiteConnection> connections = new Dictionary<string, SQLiteConnection>();
 		public static object SyncRoot = new object();

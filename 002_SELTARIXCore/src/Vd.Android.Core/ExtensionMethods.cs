@@ -26,9 +26,9 @@ namespace SELTARIX.Core
     {
       switch (gender)
       {
-        case Rallara.StoreLocator.DataExport.v20.Gender.Female:
+        case Rallara.StoreLocator.DataExport.v20.Gender.FEMALE:
           return "Mevr.";
-        case Rallara.StoreLocator.DataExport.v20.Gender.Male:
+        case Rallara.StoreLocator.DataExport.v20.Gender.MALE:
           return "Dhr.";
         default:
           return "";

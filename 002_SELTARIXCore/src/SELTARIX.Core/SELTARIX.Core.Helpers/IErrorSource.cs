@@ -1,5 +1,6 @@
 namespace SELTARIX.Core.Helpers {
 	using System;
+	using System.IO;
 	
 	
 	public interface IErrorSource {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Widget;
 using Rallara.StoreLocator.DataExport.v20;
 using Newtonsoft.Json;
 using SQLite;
@@ -241,7 +240,7 @@ namespace SELTARIX.Core.ViewModels
         public void WebAsyncLoad(string url, Action<string, string, bool> responseJsonHandler, string dbKey = "", bool useCache = true)
         {
             if (string.IsNullOrEmpty(dbKey))
-                DbKey = "empty";
+                dbKey = DbKey;
 
             var cacheKey = dbKey;
 
@@ -271,7 +270,7 @@ namespace SELTARIX.Core.ViewModels
         public async Task HttpRequestAsync(string url, Action<string, string, bool> responseJsonHandler, string dbKey = "", bool useCache = true)
         {
             if (string.IsNullOrEmpty(dbKey))
-                DbKey = "empty";
+                dbKey = DbKey;
 
             var cacheKey = dbKey;
 

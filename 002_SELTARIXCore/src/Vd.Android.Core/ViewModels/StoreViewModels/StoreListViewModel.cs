@@ -100,8 +100,8 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
             IsVisible = true
           }));
           break;
-        case StoreItemViewModel.TypeShop.LaPlace:
-          list.AddRange(Stores.Where(store => store.Type == StoreItemViewModel.TypeShop.LaPlace).Select(store => new MapItem
+        case StoreItemViewModel.TypeShop.DalroTro:
+          list.AddRange(Stores.Where(store => store.Type == StoreItemViewModel.TypeShop.DalroTro).Select(store => new MapItem
           {
             Caption = store.ShopName,
             Coordinate = store.Coordinate,
@@ -133,10 +133,11 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
         WebAsyncLoad(string.Format("{0}/{1}/1.5/GetStores/", "http://api.example/", "StoreService"), delegate(string content, string dbKey, bool fromWebservice)
         {
           var stores = JsonConvert.DeserializeObject<Stores>(content);
-          Stores = stores.Select(store => new StoreItemViewModel
+          var allStores = stores.Select(store => new StoreItemViewModel
           {
             Id = store.Id,
             Brand = store.Brand,
+            Type = StoreHelper.GetTypeShop(store.Brand),
             Coordinate = new GeoPoint
             {
               Latitude = store.Latitude,
@@ -144,6 +145,8 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
             },
             ShopName = store.Name
           }).ToList();
+          DataSingleton.StoresList.storeList = allStores;
+          Stores = allStores;
           foreach (var store in Stores)
           {
             store.Type = StoreHelper.GetTypeShop(store.Brand);
@@ -169,7 +172,7 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
 
     void FilterByTypeShop()
     {
-      if (Stores == null)
+      if (Stores == null || TypeShop == StoreItemViewModel.TypeShop.Unknown)
       {
         return;
       }

@@ -1,18 +1,12 @@
 using System.Windows.Input;
 using System.Security.Cryptography.X509Certificates;
-using RestSharp;
 using SELTARIX.Core.Helpers;
 using SELTARIX.Core.Models;
 using Newtonsoft.Json;
-using System.Json;
-using SELTARIX.Core.Helpers.WebServices;
-using SELTARIX.Core.Repositories;
 using ModernHttpClient;
 using Rallara.StoreLocator.DataExport.v15;
 using System.Net.Http;
 using SELTARIX.Core.ViewModels;
-using SELTARIX.Core.ViewModels.SupportFoundViewModels;
-using SELTARIX.Core.ViewModels.EventsViewModels;
 using SELTARIX.Core.ViewModels.StoreViewModels;
 
 namespace SELTARIX.Core.ViewModels.StoreViewModels

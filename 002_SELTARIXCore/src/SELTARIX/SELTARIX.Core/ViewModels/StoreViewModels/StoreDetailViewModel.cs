@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
-using RestSharp;
 using SELTARIX.Core.Helpers;
 using SELTARIX.Core.Models;
 using SELTARIX.Core.Services;
 using Newtonsoft.Json;
-using System.Json;
-using SELTARIX.Core.Helpers.WebServices;
-using SELTARIX.Core.Repositories;
 using ModernHttpClient;
 using Rallara.StoreLocator.DataExport.v15;
-using SELTARIX.Core.Interfaces.Screens;
 
 namespace SELTARIX.Core.ViewModels.StoreViewModels
 {

@@ -1,13 +1,9 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
-using RestSharp;
 using SELTARIX.Core.Helpers;
 using SELTARIX.Core.Models;
 using SELTARIX.Core.Services;
 using Newtonsoft.Json;
-using System.Json;
-using SELTARIX.Core.Helpers.WebServices;
-using SELTARIX.Core.Repositories;
 using ModernHttpClient;
 using Rallara.StoreLocator.DataExport.v15;
 

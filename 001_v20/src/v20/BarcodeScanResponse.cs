@@ -7,6 +7,14 @@ namespace Rallara.StoreLocator.DataExport.v20
     [DataContract(Name = "BarcodeScanResponse", Namespace = "http://retailer.example/storeservices/2.0/")]
     public class BarcodeScanResponse : Response
     {
+        /// <summary>
+        /// The response codes of a scan
+        /// </summary>
+        public static class EnumResponseCodes
+        {
+            public const int Succes = 0;
+        }
+
         [DataMember]
         public BarcodeType BarcodeType { get; set; }
 

@@ -9,7 +9,12 @@ namespace Rallara.StoreLocator.DataExport.v20
         VD_VIP_TOS,
         VD_NEW_VIP_TOS,
         LA_PLACE_TOS,
-        LA_PLACE_LOYALTY_TOS
+        LA_PLACE_LOYALTY_TOS,
+        Email,
+        Mail,
+        SMS,
+        NewsLetter,
+        AirMiles
     }
 
     [DataContract(Name = "OptinType", Namespace = "http://retailer.example/storeservices/2.0/")]
@@ -21,7 +26,17 @@ namespace Rallara.StoreLocator.DataExport.v20
         VD_SERVICE_MAIL,
         LA_PLACE_NEWSLETTER,
         LA_PLACE_LOYALTY_NEWSLETTER,
-        LA_PLACE_LOYALTY_SIGNUP
+        LA_PLACE_LOYALTY_SIGNUP,
+        NewsLetter,
+        MarketingEmail,
+        VIP,
+        BecomeVIP,
+        HeartBeat,
+        AcceptTerms,
+        SMS,
+        Phone,
+        Email,
+        HoildayCards
     }
 
     [DataContract(Name = "OptinType", Namespace = "http://retailer.example/storeservices/2.0/")]

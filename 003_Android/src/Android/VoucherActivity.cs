@@ -7,10 +7,8 @@ using Android.Widget;
 using Android.Views;
 using Android.Content.PM;
 using Android.App;
-using SELTARIX.Core.ViewModels.VoucherViewModel;
 using Java.Lang;
 using UrlImageViewHelper;
-using Rallara.Android.Views;
 using Rallara.Android.Graphics;
 
 

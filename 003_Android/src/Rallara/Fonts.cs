@@ -45,6 +45,10 @@ namespace Rallara.Android.Graphics
                assetPaths[Resource.Id.VDPsst] = "fonts/VDPsst.otf";
                assetPaths[Resource.Id.VDShout] = "fonts/VDShout.otf";
                assetPaths[Resource.Id.Arial] = "fonts/arial.ttf";
+			assetPaths[Resource.Drawable.MuseoSansRegular] = "fonts/MuseoSans-Regular.otf";
+			assetPaths[Resource.String.font_Bold] = "fonts/NewCenturySchlbkLTStd-Bd.otf";
+			assetPaths[Resource.Id.LatoBlack] = "fonts/Lato-Black.ttf";
+			assetPaths[Resource.Id.font_baselinesmed] = "fonts/BaselineSmed.otf";
 		}
 
 		private static Dictionary<int, string> assetPaths;

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Views.InputMethods;
 using Android.Support.V7.App;
-using Rallara.Android.Widget;
 using SELTARIX.Core;
 using Android.Graphics.Drawables;
 using Android.Support.V4.Widget;
@@ -72,7 +71,7 @@ namespace SELTARIX.Droid
                 {
                     Toast.MakeText(this, string.Format(GetString(Resource.String.txt_barcode_notfound), strBarcodeNumber), ToastLength.Long).Show();
                 }
-                else if (barcodeResult.BarcodeType == Rallara.StoreLocator.DataExport.v20.BarcodeType.GiftCardCode && barcodeResult.ResponseCode == Rallara.StoreLocator.DataExport.v20.BarcodeScanResponse.EnumResponseCodes.Succes)
+                else if (barcodeResult.BarcodeType == Rallara.StoreLocator.DataExport.v20.BarcodeType.GIFTCARD && barcodeResult.ResponseCode == Rallara.StoreLocator.DataExport.v20.BarcodeScanResponse.EnumResponseCodes.Succes)
                 {
                     //GiftCard
                     oIntent = new Intent(this, typeof(ScannedGiftCardActivity));
@@ -95,7 +94,7 @@ namespace SELTARIX.Droid
                     
                     StartActivity(oIntent);
                 }
-                else if (barcodeResult.BarcodeType == Rallara.StoreLocator.DataExport.v20.BarcodeType.ProductSKU && barcodeResult.ResponseCode == Rallara.StoreLocator.DataExport.v20.BarcodeScanResponse.EnumResponseCodes.Succes && barcodeResult.FredHopperResult.Articles.Count > 0)
+                else if (barcodeResult.BarcodeType == Rallara.StoreLocator.DataExport.v20.BarcodeType.ARTICLE && barcodeResult.ResponseCode == Rallara.StoreLocator.DataExport.v20.BarcodeScanResponse.EnumResponseCodes.Succes && barcodeResult.FredHopperResult.Articles.Count > 0)
                 {
                     //Fredhopper result
                     var strURL = string.Format("{0}{1}", barcodeResult.FredHopperResult.SearchPage, strBarcodeNumber);

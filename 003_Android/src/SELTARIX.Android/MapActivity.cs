@@ -188,9 +188,9 @@ namespace SELTARIX.Droid
 			{
 				using (var paint = new Paint(PaintFlags.AntiAlias))
 				{
-					paint.Color = oType == StoreItemViewModel.TypeShop.VGO ? Resources.GetColor(Resource.Color.vg1) : Resources.GetColor(Resource.Color.red);
+					paint.Color = oType == StoreItemViewModel.TypeShop.VD ? Resources.GetColor(Resource.Color.vg1) : Resources.GetColor(Resource.Color.red);
 
-					using (var drawable = oType == StoreItemViewModel.TypeShop.VGO ? Resources.GetDrawable(Resource.Drawable.icn_pin_blue) : Resources.GetDrawable(Resource.Drawable.icn_pin_red))
+					using (var drawable = oType == StoreItemViewModel.TypeShop.VD ? Resources.GetDrawable(Resource.Drawable.icn_pin_blue) : Resources.GetDrawable(Resource.Drawable.icn_pin_red))
 					{
 						drawable.SetBounds(0, 0, width, height);
 						drawable.Draw(canvas);
@@ -205,8 +205,8 @@ namespace SELTARIX.Droid
 		{
 			RunOnUiThread(() =>
 				{
-					var bdVgo = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.VGO));
-					var bdFk = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.FK));
+					var bdVgo = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.VD));
+					var bdFk = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.DalroTro));
 					var map = _mapFragment.Map;
 
 					foreach (var store in stores)
@@ -214,7 +214,7 @@ namespace SELTARIX.Droid
 						var options = new MarkerOptions();
 						options.SetPosition(new LatLng(store.Coordinate.Latitude, store.Coordinate.Longitude));
 						options.SetTitle(store.ShopName);
-						options.InvokeIcon(store.Type == StoreItemViewModel.TypeShop.VGO ? bdVgo : bdFk);
+						options.InvokeIcon(store.Type == StoreItemViewModel.TypeShop.VD ? bdVgo : bdFk);
 
 						var marker = map.AddMarker(options);
 						_stores[marker.Id] = store;

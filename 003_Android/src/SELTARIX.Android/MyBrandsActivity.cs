@@ -3,7 +3,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Support.V7.App;
 using Android.Widget;
-using Rallara.Android.Widget;
 using Android.Views;
 using Rallara.Android.Graphics;
 using System.Linq;

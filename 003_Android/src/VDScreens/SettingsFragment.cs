@@ -10,7 +10,6 @@ using SELTARIX.Core;
 using Rallara.Android.Graphics;
 using Rallara.StoreLocator.DataExport.v20;
 using Rallara.StoreLocator.DataExport.v14;
-using SELTARIX.Phone.Store;
 using SELTARIX.Core.Services;
 using Android.Support.V7.App;
 using Android.Graphics.Drawables;
@@ -77,7 +76,7 @@ namespace SELTARIX.Droid
 				foreach (var item in CustomerData.customerInf.AccountEmail.Optins)
 				{
 					switch (item.OptinType) {
-					case OptinTypeEmail.Newsletter:
+					case OptinTypeEmail.NewsLetter:
 						_newsletterSwitch.Checked = item.Value;
 						break;
 					case OptinTypeEmail.HeartBeat:
@@ -230,7 +229,7 @@ namespace SELTARIX.Droid
 					EmailAddress = regCust.AccountEmail.EmailAddress,
 					Optins = new []
 					{ 
-						new OptinEmail { OptinType = OptinTypeEmail.Newsletter, Value = _newsletterSwitch.Checked },
+						new OptinEmail { OptinType = OptinTypeEmail.NewsLetter, Value = _newsletterSwitch.Checked },
 						new OptinEmail { OptinType = OptinTypeEmail.HeartBeat, Value = _heartbeatSwitch.Checked },
 						new OptinEmail { OptinType = OptinTypeEmail.VIP, Value = _VIPSwitch.Checked },
 						new OptinEmail { OptinType = OptinTypeEmail.HoildayCards, Value = true } 

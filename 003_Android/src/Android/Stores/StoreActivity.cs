@@ -129,7 +129,7 @@ namespace SELTARIX.Droid
 				var weekday = (DayOfWeek)((i + 1) % 7);
 				string openTime, closeTime;
 				StoreHelper.GetOpeningHours (_storeDetail, weekday, out openTime, out closeTime);
-				string closeCountDown;
+				string closeCountDown = null;
 				bool isOpenNow = weekday == nowDow && StoreHelper.IsOpenNow(openTime, closeTime, out closeCountDown);
 				TextView tv;
 				if (weekday != nowDow) {

@@ -8,10 +8,8 @@ using Android.Graphics;
 
 using Rallara.Android.Graphics;
 
-using SELTARIX.Bridge.DataLayer;
 using SELTARIX.Core.Services;
 using SELTARIX.Core.ViewModels;
-using SELTARIX.Core.Model;
 using SELTARIX.Droid.Fragments;
 
 namespace SELTARIX.Droid

@@ -6,8 +6,6 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Content;
 using SELTARIX.Core.ViewModels;
-using SELTARIX.Bridge.DataLayer;
-using SELTARIX.Droid.Settings;
 
 namespace SELTARIX.Droid
 {

@@ -22,7 +22,7 @@ namespace SELTARIX.Droid
 {
 
 
-	[Activity (Label = "@string/app_name", MainLauncher = false, 
+	[Activity (Label = "@string/app_name", MainLauncher = true, 
 		ScreenOrientation = ScreenOrientation.Portrait, 
 		Theme = "@style/AppTheme.Light.PurpleActionBar",
 		Icon = "@drawable/icon")]	

@@ -83,8 +83,8 @@ namespace SELTARIX.Droid
 				: customer.AirMilesNumber.ToString ();
 			_VIPNumberEditText.Text = customer.VIPCardNumber;
 
-			_titleMrCheckBox.Checked = customer.Gender == Gender.male;
-			_titleMrsCheckBox.Checked = customer.Gender == Gender.female;
+			_titleMrCheckBox.Checked = customer.Gender == Gender.MALE;
+			_titleMrsCheckBox.Checked = customer.Gender == Gender.FEMALE;
 
 			_firstNameEditText.Text = customer.FirstName;
 			_infixEditText.Text = customer.Infix;
@@ -216,9 +216,9 @@ namespace SELTARIX.Droid
 			DateTime? dob = regCust.DateOfBirth == null ? null : (DateTime?)regCust.DateOfBirth;
 
 			if (_titleMrCheckBox.Checked) {
-				regCust.Gender = Gender.male;
+				regCust.Gender = Gender.MALE;
 			} else {
-				regCust.Gender = Gender.female;
+				regCust.Gender = Gender.FEMALE;
 			}
 
 			bool emailOptinTypePhone = false,

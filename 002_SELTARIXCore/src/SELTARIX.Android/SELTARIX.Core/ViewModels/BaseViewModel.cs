@@ -140,15 +140,7 @@ namespace SELTARIX.Core.ViewModels
         }
         public void DbSaveCustomer(string cacheKey, String json, DateTime cacheTTL)
         {
-            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
-            db.BeginTransaction();
-            db.CreateTable<Customer>();
-            var jsonCacheObject = db.Table<Customer>().FirstOrDefault();
-            if (jsonCacheObject == null)
-            {
-                var i = db.Insert(json);
-            }
-            db.Commit();
+            DbSave(cacheKey, json, cacheTTL);
         }
 
         public JsonCacheObject DbLoadCustomer(string cacheKey)
@@ -158,16 +150,7 @@ namespace SELTARIX.Core.ViewModels
 
         public void DbSaveNegotiationToken(string cacheKey, String token)
         {
-            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
-            db.BeginTransaction();
-            db.CreateTable<JsonCacheObject>();
-            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
-            if (jsonCacheObject == null)
-            {
-                var i = db.Insert(
-                    new JsonCacheObject { CacheKey = cacheKey, CacheTTL = DateTime.MinValue, JsonText = token });
-            }
-            db.Commit();
+            DbSave(cacheKey, token, DateTime.MinValue);
         }
 
         public string DbNegotiationLoad(string cacheKey)

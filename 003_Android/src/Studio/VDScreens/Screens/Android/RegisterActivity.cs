@@ -81,7 +81,7 @@ namespace SELTARIX.Droid
                 case 2:
                     RegisterStep1Fragment _RegisterStep1Fragment = (RegisterStep1Fragment)SupportFragmentManager.FindFragmentById(Resource.Id.fragmentContainer);
 
-                    oCustomer.Gender = _RegisterStep1Fragment._titleMrCheckBox.Checked ? Gender.Male : Gender.Female;
+                    oCustomer.Gender = _RegisterStep1Fragment._titleMrCheckBox.Checked ? Gender.MALE : Gender.FEMALE;
                     oCustomer.FirstName = _RegisterStep1Fragment._firstNameEditText.Text;
                     oCustomer.Infix = _RegisterStep1Fragment._middleNameEditText.Text;
                     oCustomer.LastName = _RegisterStep1Fragment._lastNameEditText.Text;

@@ -21,6 +21,7 @@ using Android.Support.V7.App;
 
 using System.Runtime.CompilerServices;
 using Rallara.StoreLocator.DataExport.v20;
+using SELTARIX.Core;
 using System.Globalization;
 
 namespace SELTARIX.Droid
@@ -130,7 +131,7 @@ namespace SELTARIX.Droid
                         Toast.MakeText(this, string.Format(GetString(Resource.String.scanner_data_info_noresult), result.Text), ToastLength.Long).Show();
                         return;
                     }
-                    if (scan.BarcodeType == BarcodeType.GiftCard && scan.ResponseCode == 0)
+                    if (scan.BarcodeType == BarcodeType.GIFTCARD && scan.ResponseCode == 0)
                     {
                         Intent intent = new Intent(this, typeof(ScannedGiftCardActivity));
                         if ((scan.GiftCardResult != null))
@@ -154,7 +155,7 @@ namespace SELTARIX.Droid
                         }
                         StartActivity(intent);
                     }
-                    else if (scan.BarcodeType == BarcodeType.FredHopper && scan.ResponseCode == 0)
+                    else if (scan.BarcodeType == BarcodeType.ARTICLE && scan.ResponseCode == 0)
                     {
                         if (scan.FredHopperResult.Articles.Count != 0) {
                             string strQuery = string.Format("{0}{1}", scan.FredHopperResult.SearchPage, result.Text);

@@ -6,13 +6,12 @@ using Android.Views;
 using Android.Widget;
 using Rallara.Android.Graphics;
 using SELTARIX.Core;
-using SELTARIX.Core.ViewModels.ImageViewModels;
 using SELTARIX.Core.ViewModels.MessageViewModels;
 
 namespace SELTARIX.Droid
 {
 	[IndexedViews("Messages")]
-	public class MessagesFragment : Android.Support.V4.App.Fragment, IMessageScreen
+	public class MessagesFragment : Android.Support.V4.App.Fragment
 	{
 		#region Private Variables
 		private GridView _grid;
@@ -39,7 +38,7 @@ namespace SELTARIX.Droid
 			System.Threading.ThreadPool.QueueUserWorkItem(o => Utility.RetrieveAndUpdateVoucher(Activity, false, _discountImage, true));
 
 			var id = Utility.GetUniqueDeviceIDperUser(Activity);
-			var dialog = Utility.ShowStyledProgressDialog(Activity, "", "Laden");
+			var dialog = Utility.ShowStyledProgressDialog(Activity, "", "Laden", false);
 
 			var messages = new SELTARIX.Core.DataManager().readPushMessages(id);
             

@@ -22,6 +22,7 @@ public class CacheAndFilterTests
     [Fact]
     public void A_brand_list_holds_that_brands_stores_while_the_map_keeps_all()
     {
+        TestEnvironment.ClearCache();
         new BaseViewModel().DbSave("static_stores", StoresJson, DateTime.UtcNow.AddHours(1));
         var lists = new Dictionary<StoreItemViewModel.TypeShop, string>
         {
@@ -41,6 +42,7 @@ public class CacheAndFilterTests
     [Fact]
     public void Each_view_model_reads_its_own_cache_entry_within_its_TTL()
     {
+        TestEnvironment.ClearCache();
         var cache = new BaseViewModel();
         cache.DbSave("static_social", """[{"Name":"Facebook","Link":"www.facebook.example/vd","PictureLink":""}]""", DateTime.UtcNow.AddHours(1));
         cache.DbSave("static_storesbrand", """[{"BrandId":7,"BrandName":"Esprit","Stores":[]}]""", DateTime.UtcNow.AddHours(1));

@@ -11,13 +11,14 @@ namespace SELTARIX.Tests;
 
 static class TestEnvironment
 {
-    /// <summary>The core's SQLite cache lives in SpecialFolder.Personal: give the tests a fresh one.</summary>
+    /// <summary>The core's SQLite cache lives in SpecialFolder.Personal (XDG_DOCUMENTS_DIR here): give the tests a fresh one.</summary>
     [ModuleInitializer]
     internal static void Init()
     {
         var home = Path.Combine(Path.GetTempPath(), "seltarix-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
     }
 
     static readonly Lazy<StoreServiceServer> service = new(() =>

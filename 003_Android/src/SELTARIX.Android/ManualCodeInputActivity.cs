@@ -86,7 +86,7 @@ namespace SELTARIX.Droid
                             oIntent.PutExtra("VALIDTILL", barcodeResult.GiftCardResult.ValidTill.ToString(System.Globalization.CultureInfo.CreateSpecificCulture("nl-NL")));
 
                         if (!barcodeResult.GiftCardResult.ValidTill.Equals(null))
-                            oIntent.PutExtra("SCANNEDDATETIME", DateTime.Now.ToString());
+                            oIntent.PutExtra("SCANNEDDATETIME", DateTime.Now.ToString(System.Globalization.CultureInfo.CreateSpecificCulture("nl-NL")));
 
                         if (!string.IsNullOrEmpty(strBarcodeNumber))
                             oIntent.PutExtra("SCANNEDNUMBER", strBarcodeNumber);

@@ -94,6 +94,8 @@ namespace SELTARIX.Droid
 
 			
 			_newsletterSwitch.SetOnCheckedChangeListener (this);
+			_VIPSwitch.SetOnCheckedChangeListener (this);
+			_heartbeatSwitch.SetOnCheckedChangeListener (this);
 			_pushNotificationsSwitch.CheckedChange += delegate(object sender, CompoundButton.CheckedChangeEventArgs e) {
 
 				PushNotificationRegistrationService test = new PushNotificationRegistrationService();

@@ -161,7 +161,12 @@ namespace SELTARIX.Droid
 
 		public void showArticlesUrl(string strUrl)
 		{
-			((MainActivity)this.Activity).ShowFragment (new ShopLevel3Fragment() {StartUrl = strUrl}, true);
+			this.Activity.RunOnUiThread (() => {
+				if (_dialog != null) {
+					_dialog.Dismiss();
+				}
+				((MainActivity)this.Activity).ShowFragment (new ShopLevel3Fragment() {StartUrl = strUrl}, true);
+			});
 		}
 	}
 }

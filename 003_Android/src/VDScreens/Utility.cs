@@ -363,7 +363,7 @@ namespace SELTARIX.Droid
             {
                 if (lVouchers != null)
                 {
-                    if (lVouchers.FirstOrDefault() != null && lVouchers.FirstOrDefault().ValidTill != DateTime.MinValue && lVouchers.FirstOrDefault().ValidTill.ToUniversalTime() > DateTime.Now.ToUniversalTime() || boolForceShow)
+                    if (lVouchers.FirstOrDefault() != null && (lVouchers.FirstOrDefault().ValidTill != DateTime.MinValue && lVouchers.FirstOrDefault().ValidTill.ToUniversalTime() > DateTime.Now.ToUniversalTime() || boolForceShow))
                     {
 
                         if (boolUsePlaceHolder)

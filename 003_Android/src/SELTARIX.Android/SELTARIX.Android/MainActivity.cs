@@ -507,7 +507,7 @@ namespace SELTARIX.Droid
 		public override void OnBackPressed ()
 		{
 			if (_activeFragment != null && _activeFragment.GetType().Equals (typeof(HomeFragment))) {
-				base.OnBackPressed ();
+				Finish ();
 			} else {
 				int numberOfParents = SupportFragmentManager.BackStackEntryCount;
 				if (numberOfParents == 1) {

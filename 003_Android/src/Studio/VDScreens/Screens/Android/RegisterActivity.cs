@@ -260,7 +260,7 @@ namespace SELTARIX.Droid
 
             if (!boolAccountExists)
             {
-                if(_currentStep == 1)
+                if(_currentStep == 2)
                 {
                     mFragmentManager.BeginTransaction().Replace(Resource.Id.fragmentContainer, _fragment).Commit();
                 }
@@ -302,7 +302,8 @@ namespace SELTARIX.Droid
 
                 case 3:
                 case 4:
-                    _currentStep = 2;
+                    _currentStep--;
+                    boolAccountChecked = false;
 
                     _step3View.SetBackgroundResource(Resource.Color.grey_color);
                     _step3ImageView.SetImageResource(Resource.Drawable.icon_tab3);

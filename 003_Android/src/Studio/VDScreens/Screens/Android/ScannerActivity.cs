@@ -146,7 +146,7 @@ namespace SELTARIX.Droid
                             }
                             if (!(scan.GiftCardResult.ValidTill.Equals(null)))
                             {
-                                intent.PutExtra(ScannedGiftCardActivity.SCANNEDDATETIME, DateTime.Now.ToString());
+                                intent.PutExtra(ScannedGiftCardActivity.SCANNEDDATETIME, DateTime.Now.ToString(CultureInfo.CreateSpecificCulture("nl-NL")));
                             }
                             if (!String.IsNullOrEmpty(result.Text))
                             {

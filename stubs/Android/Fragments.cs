@@ -47,7 +47,7 @@ namespace Android.App
 		readonly IFragment parent;
 		internal readonly List<IFragment> Added = new List<IFragment> ();
 		internal readonly List<Record> BackStack = new List<Record> ();
-		readonly List<Record> pending = new List<Record> ();
+		readonly List<object> pending = new List<object> (); // committed records and posted pops, in order
 		internal readonly List<Action> Listeners = new List<Action> ();
 		bool posted;
 
@@ -80,19 +80,29 @@ namespace Android.App
 			if (r.Committed)
 				throw new Java.Lang.IllegalStateException ("commit already called");
 			r.Committed = true;
-			pending.Add (r);
+			Enqueue (r);
+			return r.Back ? BackStack.Count : -1;
+		}
+
+		internal void Enqueue (object action)
+		{
+			pending.Add (action);
 			if (!posted) {
 				posted = true;
 				Host.Post (() => { posted = false; ExecPending (); });
 			}
-			return r.Back ? BackStack.Count : -1;
 		}
 
 		internal void ExecPending ()
 		{
 			while (pending.Count > 0) {
-				var r = pending [0];
+				var r = pending [0] as Record;
+				var pop = pending [0] as Action;
 				pending.RemoveAt (0);
+				if (pop != null) {
+					pop ();
+					continue;
+				}
 				foreach (var op in r.Ops) {
 					if (op.Cmd == 'r')
 						foreach (var f in Added.Where (f => f.S.ContainerId == op.Container && f != op.F).ToList ()) {
@@ -184,6 +194,11 @@ namespace Android.App
 		internal bool Pop (string name, int flags)
 		{
 			ExecPending ();
+			return PopNow (name, flags);
+		}
+
+		internal bool PopNow (string name, int flags)
+		{
 			bool inclusive = (flags & 1) != 0;
 			int index = name == null ? (inclusive ? 0 : BackStack.Count - 1) : BackStack.FindLastIndex (r => r.Name == name);
 			if (index < 0 || BackStack.Count == 0)
@@ -356,7 +371,7 @@ namespace Android.Support.V4.App
 			public override FragmentTransaction BeginTransaction () => new FragmentTransaction.Impl (new FragmentEngine.Tx (E));
 			public override Fragment FindFragmentById (int id) => E.FindById (id) as Fragment;
 			public override Fragment FindFragmentByTag (string tag) => E.FindByTag (tag) as Fragment;
-			public override void PopBackStack () => Host.Post (() => E.Pop (null, 0));
+			public override void PopBackStack () => E.Enqueue ((Action)(() => E.PopNow (null, 0)));
 			public override bool PopBackStackImmediate () => E.Pop (null, 0);
 			public override bool PopBackStackImmediate (string name, int flags) => E.Pop (name, flags);
 			public override void AddOnBackStackChangedListener (IOnBackStackChangedListener listener) => E.Listeners.Add (listener.OnBackStackChanged);

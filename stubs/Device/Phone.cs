@@ -157,6 +157,11 @@ namespace Device
 					throw new DeviceError ("no marker " + n);
 				map.Map.TapInfoWindow (n);
 				break;
+			case "link":
+				// the page on screen follows a link, as a user tapping it in the page
+				(top == null ? null : OnScreen (top).OfType<Android.Webkit.WebView> ().LastOrDefault ()
+					?? throw new DeviceError ("no web page on screen")).LoadUrl (Arg (1));
+				break;
 			case "start":
 				var type = app?.GetTypes ().FirstOrDefault (t => typeof (Activity).IsAssignableFrom (t) && !t.IsAbstract && (t.Name == words [1] || t.FullName == words [1]))
 					?? throw new DeviceError ("no activity " + Arg (1));
@@ -165,7 +170,7 @@ namespace Device
 			case "screen":
 				break;
 			default:
-				throw new DeviceError ("unknown command '" + words [0] + "' (tap, type, menu, back, scan, location, cookie, push, marker, start, screen, quit)");
+				throw new DeviceError ("unknown command '" + words [0] + "' (tap, type, menu, back, scan, location, cookie, push, marker, link, start, screen, quit)");
 			}
 		}
 
@@ -343,6 +348,8 @@ namespace Device
 			var state = v.Describe ();
 			if (state != null)
 				line += " " + state.Replace ("\n", "\n" + indent + "  ");
+			if (v is TextView text && text.CurrentTextColor.ToArgb () != Android.Graphics.Color.Black.ToArgb ())
+				line += " color=" + text.CurrentTextColor;
 			if (!v.Enabled)
 				line += " disabled";
 			if (v.Selected)

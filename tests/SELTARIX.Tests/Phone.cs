@@ -39,6 +39,18 @@ sealed class Phone : IDisposable
         return Screen;
     }
 
+    /// <summary>Looks at the screen again until it shows the text, for what the app does on a timer.</summary>
+    public string Until(string text)
+    {
+        for (var i = 0; i < 30 && !Screen.Contains(text); i++)
+        {
+            Thread.Sleep(100);
+            Do("screen");
+        }
+        Assert.Contains(text, Screen);
+        return Screen;
+    }
+
     string Answer()
     {
         var lines = new List<string>();

@@ -36,6 +36,7 @@ namespace SELTARIX.Droid
 		private ProgressDialog _dialog;
 		private LatLng _userLocation;
 		private bool _centeredOnUser;
+		private bool _initialised;
 		private Dictionary<string, StoreItemViewModel> _stores = new Dictionary<string, StoreItemViewModel>(256);
 
 		protected override void OnCreate(Bundle bundle)
@@ -59,6 +60,9 @@ namespace SELTARIX.Droid
 		protected override void OnResume()
 		{
 			base.OnResume();
+			// the map keeps its markers and handlers when the screen comes back
+			if (_initialised) return;
+			_initialised = true;
 
 			var map = _mapFragment.Map;
 			map.MyLocationEnabled = true;
@@ -116,7 +120,7 @@ namespace SELTARIX.Droid
 			var searchManager = (SearchManager)GetSystemService(Context.SearchService);
 			var searchItem = menu.FindItem(Resource.Id.search);
 			var searchView = MenuItemCompat.GetActionView(searchItem).JavaCast<Android.Support.V7.Widget.SearchView>();
-			var searchableInfo = searchManager.GetSearchableInfo(new ComponentName(BaseContext, Java.Lang.Class.FromType(typeof(SearchActivity))));
+			var searchableInfo = searchManager.GetSearchableInfo(new ComponentName(BaseContext, Java.Lang.Class.FromType(typeof(MapSearchActivity))));
 
 			searchView.SetSearchableInfo(searchableInfo);
 			searchView.QueryTextSubmit += (sender, args) =>

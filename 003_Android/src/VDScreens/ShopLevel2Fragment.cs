@@ -165,6 +165,8 @@ namespace SELTARIX.Droid
 				if (_dialog != null) {
 					_dialog.Dismiss();
 				}
+				// a category of articles only leads on to their page: Back goes past it
+				this.Activity.SupportFragmentManager.PopBackStack ();
 				((MainActivity)this.Activity).ShowFragment (new ShopLevel3Fragment() {StartUrl = strUrl}, true);
 			});
 		}

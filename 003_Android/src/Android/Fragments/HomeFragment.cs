@@ -31,7 +31,9 @@ namespace SELTARIX.Droid
 			}
 			var customer = CustomerData.customerInf;
 			_welcomeText.Text = customer == null ? GetString (Resource.String.home_welcome) : string.Format (GetString (Resource.String.home_welcome_name), customer.FirstName);
-			System.Threading.ThreadPool.QueueUserWorkItem (o => Utility.RetrieveAndUpdateVoucher (Activity, true, _discountImage, false));
+			_discountImage.Visibility = ViewStates.Visible;
+			var activity = Activity;
+			System.Threading.ThreadPool.QueueUserWorkItem (o => Utility.RetrieveAndUpdateVoucher (activity, true, _discountImage, false));
 		}
 	}
 }

@@ -144,6 +144,7 @@ namespace Device
 				break;
 			case "push":
 				try {
+					server.Push (Rest (1));
 					Gcm.Client.GcmClient.Deliver (Rest (1));
 				} catch (Java.Lang.IllegalStateException e) {
 					throw new DeviceError (e.Message);

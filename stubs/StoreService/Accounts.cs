@@ -103,6 +103,14 @@ sealed class Accounts
         }
     }
 
+    // The retailer pushes a message: it is kept for every registered device, which GCM then hands it to.
+    public void Push(string text)
+    {
+        lock (gate)
+            foreach (var device in devices)
+                data.Messages.Add(new MessageData { Device = device, Id = data.Messages.Select(m => m.Id).DefaultIfEmpty().Max() + 1, Type = 1, Sent = DateTime.UtcNow, Text = text });
+    }
+
     // Removes the device's messages with the comma-separated ids, and answers the rest.
     public PushMessage[] DeleteMessages(string deviceToken, string ids)
     {

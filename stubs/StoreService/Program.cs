@@ -48,6 +48,9 @@ public sealed class StoreServiceServer : IDisposable
     /// <summary>Whether the device token is registered by 1.4 RegisterDeviceAndUser (and not unregistered since).</summary>
     public bool IsRegistered(string deviceToken) => accounts.IsRegistered(deviceToken);
 
+    /// <summary>Sends a push message to the registered devices: it is kept for ReadMessages.</summary>
+    public void Push(string text) => accounts.Push(text);
+
     /// <summary>Starts the service on a free port of 127.0.0.1, with the given data file or the one beside this assembly.</summary>
     public static StoreServiceServer Start(string dataFile = null) => new StoreServiceServer(dataFile
         ?? Path.Combine(Path.GetDirectoryName(typeof(StoreServiceServer).Assembly.Location), DataFileName));

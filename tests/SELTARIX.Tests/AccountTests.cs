@@ -6,6 +6,7 @@ using static SELTARIX.Tests.TestEnvironment;
 namespace SELTARIX.Tests;
 
 /// <summary>Account, profile, scans, messages and vouchers through DataManager, as the screens call it.</summary>
+[Collection("core")] // the core's cache, proxy and customer are shared in this process
 public class AccountTests
 {
     const string Device = "device-tests";

@@ -5,6 +5,7 @@ using SELTARIX.Core.ViewModels.StoreViewModels;
 namespace SELTARIX.Tests;
 
 /// <summary>The SQLite JSON cache and what the view models make of it, before any web call.</summary>
+[Collection("core")] // the core's cache, proxy and customer are shared in this process
 public class CacheAndFilterTests
 {
     const string StoresJson = """

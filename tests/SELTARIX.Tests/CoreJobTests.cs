@@ -13,6 +13,7 @@ using static SELTARIX.Tests.TestEnvironment;
 namespace SELTARIX.Tests;
 
 /// <summary>The core's jobs through its view models, against the StoreService replacement.</summary>
+[Collection("core")] // the core's cache, proxy and customer are shared in this process
 public class CoreJobTests
 {
     public CoreJobTests()

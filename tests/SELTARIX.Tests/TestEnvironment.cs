@@ -5,8 +5,6 @@ using SELTARIX.Core.Models.Cache;
 using SELTARIX.Core.ViewModels;
 using StoreService;
 
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SELTARIX.Tests;
 
 static class TestEnvironment

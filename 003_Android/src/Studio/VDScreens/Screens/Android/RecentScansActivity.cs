@@ -35,7 +35,7 @@ namespace SELTARIX.Droid
 				if (scan.BarcodeType == BarcodeType.GIFTCARD.ToString ()) {
 					// the scan was kept in the current culture; the balance screen reads nl-NL
 					var intent = new Intent (this, typeof(ScannedGiftCardActivity));
-					intent.PutExtra (ScannedGiftCardActivity.AMOUNT, scan.Saldo);
+					intent.PutExtra (ScannedGiftCardActivity.AMOUNT, decimal.Parse (scan.Saldo).ToString (CultureInfo.CreateSpecificCulture ("nl-NL")));
 					intent.PutExtra (ScannedGiftCardActivity.VALIDTILL, DateTime.Parse (scan.ValidTill).ToString (CultureInfo.CreateSpecificCulture ("nl-NL")));
 					intent.PutExtra (ScannedGiftCardActivity.SCANNEDNUMBER, scan.Id);
 					StartActivity (intent);

@@ -147,10 +147,6 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
           }).ToList();
           DataSingleton.StoresList.storeList = allStores;
           Stores = allStores;
-          foreach (var store in Stores)
-          {
-            store.Type = StoreHelper.GetTypeShop(store.Brand);
-          }
           if (fromWebservice)
           {
             try

@@ -202,7 +202,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void Become_VIP_from_my_profile_and_my_brands_and_categories_toggle_the_tapped_tile()
+    public void Become_VIP_from_my_profile_and_my_style_opens_brands_and_categories_that_toggle_the_tapped_tile()
     {
         using var phone = new Phone();
         phone.Do(LogInFromDrawer("jan.jansen@example.com", "Geheim02"));
@@ -214,11 +214,15 @@ public class AccountJobTests
         Assert.Contains("#VIPNumberText \"26", vip);
         Assert.DoesNotContain("#noVIPHeader", vip);
 
-        var brands = phone.Do("start MyBrandsActivity", "tap MyTileSelectionGrid 2");
+        var style = phone.Do("tap android:title 1");
+        Assert.Contains("TextView #android:title \"Mijn stijl\"", style);
+        Assert.Contains("GridView #MyStylesGrid", style);
+        Assert.DoesNotContain("#VIPNumberText", style);
+        var brands = phone.Do("tap MyStylesGrid 0", "tap MyTileSelectionGrid 2");
         Assert.Contains("#label \"AND\"\n    CheckBox #checkbox [x]", brands);
         Assert.Single(Regex.Matches(brands, @"\[x\]"));
         Assert.DoesNotContain("[x]", phone.Do("tap MyTileSelectionGrid 2"));
-        var categories = phone.Do("back", "start MyCategoriesActivity", "tap MyTileSelectionGrid 1");
+        var categories = phone.Do("back", "tap selectButton", "tap MyTileSelectionGrid 1");
         Assert.Contains("#label \"Flexibel\"\n    CheckBox #checkbox [x]", categories);
         Assert.Single(Regex.Matches(categories, @"\[x\]"));
     }

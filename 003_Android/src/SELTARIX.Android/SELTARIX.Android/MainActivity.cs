@@ -406,7 +406,7 @@ namespace SELTARIX.Droid
 			if (loggedIn) {
 				//Customer is logged in, display username
 				var displayName = CustomerData.customerInf.FirstName + " " + CustomerData.customerInf.LastName;
-				menuItems.Add (new MenuItem (displayName, CustomerData.customerInf.VIPCardNumber == null ? Resource.Drawable.icon_do_not_enter_inactive : Resource.Drawable.icon_do_not_enter_active, typeof(MyProfileFragment)));
+				menuItems.Add (new MenuItem (displayName, CustomerData.customerInf.VIPCardNumber == null ? Resource.Drawable.icon_do_not_enter_inactive : Resource.Drawable.icon_do_not_enter_active, typeof(MyVDFragment)));
 			} 
 			else 
 			{

@@ -226,4 +226,24 @@ public class AccountJobTests
         Assert.Contains("#label \"Flexibel\"\n    CheckBox #checkbox [x]", categories);
         Assert.Single(Regex.Matches(categories, @"\[x\]"));
     }
+
+    [Fact]
+    public void A_VIP_card_scanned_from_my_profile_or_edit_profile_is_saved_for_the_customer()
+    {
+        using var phone = new Phone();
+        phone.Do(LogInFromDrawer("jan.jansen@example.com", "Geheim02"));
+        phone.Do([.. RightDrawer, "tap rightMenu 0", "tap ProfileAddVIPCardButton"]);
+        Assert.Contains("#VIPCardCaptionText \"Voeg je VIP-kaart toe\"", phone.Do("back"));
+        Assert.StartsWith("activity ScannedVIPCardActivity", phone.Do("tap ProfileAddVIPCardButton", "scan 2612345678901"));
+        var profile = phone.Do("back");
+        Assert.Contains("#VIPNumberText \"2612345678901\"", profile);
+        Assert.DoesNotContain("#ProfileAddVIPCardButton", profile);
+
+        Assert.Contains("#EditProfileVIPNumberEditText \"2698765432109\"",
+            phone.Do("tap editButton", "tap EditProfileAddVIPCardButton", "scan 2698765432109"));
+        Assert.Contains("#dialogTitle \"Succes\"", phone.Do("menu saveButton"));
+        phone.Do(["tap buttonok", "back", .. RightDrawer, "tap rightMenu 5", "tap logoutButton"]);
+        phone.Do(LogInFromDrawer("jan.jansen@example.com", "Geheim02"));
+        Assert.Contains("#VIPNumberText \"2698765432109\"", phone.Do([.. RightDrawer, "tap rightMenu 0"]));
+    }
 }

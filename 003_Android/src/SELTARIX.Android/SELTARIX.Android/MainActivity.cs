@@ -325,6 +325,13 @@ namespace SELTARIX.Droid
 			if (requestCode == ADD_VIP_CARD) {
 				if (data != null) {
 					var barcode = data.GetStringExtra ("Barcode");
+					CustomerData.customerInf.VIPCardNumber = barcode;
+					if (new DataManager ().updateProfile (CustomerData.customerInf, false, Utility.GetUniqueDeviceIDperUser (this))) {
+						Login ();
+						SupportFragmentManager.PopBackStackImmediate ();
+						ShowFragment (new MyVDFragment ());
+						StartActivity (new Intent (this, typeof(ScannedVIPCardActivity)));
+					}
 					return;
 				}
 			}

@@ -136,6 +136,14 @@ namespace SELTARIX.Droid
 
 		protected override void OnActivityResult (int requestCode, Result resultCode, Intent data)
 		{
+			if (requestCode == ADD_VIP_CARD && resultCode == Result.Ok) {
+				//viewmodel items
+				Customer regCust = CustomerData.customerInf;
+				regCust.VIPCardNumber = data.GetStringExtra (ScannerActivity.BARCODE);
+
+				//edit text control
+				_VIPNumberEditText.Text = regCust.VIPCardNumber;
+			}
 		}
 
 		public override bool OnCreateOptionsMenu (IMenu menu)

@@ -168,6 +168,15 @@ namespace SELTARIX.Droid
                     }
                 });
             }
+            //Started for a result, hand the code back.
+            else
+            {
+                RunOnUiThread(() =>
+                {
+                    SetResult(Android.App.Result.Ok, new Intent().PutExtra(BARCODE, result.Text));
+                    Finish();
+                });
+            }
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -98,7 +98,7 @@ namespace SELTARIX.Droid
                 _noVIPHeader.Visibility = ViewStates.Visible;
 
                 _VIPCardCaptionText.Visibility = ViewStates.Visible;
-                _addVIPCardButton.Visibility = ViewStates.Gone;
+                _addVIPCardButton.Visibility = ViewStates.Visible;
             }
             else
             {

@@ -5,6 +5,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http.Headers;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -77,6 +79,12 @@ public sealed class StoreServiceServer : IDisposable
             try
             {
                 context.Request.Path = "/" + string.Join("/", context.Request.Path.Value.Split('/', StringSplitOptions.RemoveEmptyEntries));
+                // A login's or sign-up's e-mail and password come as Basic credentials; the calls read them as parameters.
+                if (AuthenticationHeaderValue.TryParse(context.Request.Headers.Authorization, out var auth) && auth.Scheme == "Basic")
+                {
+                    var login = Encoding.UTF8.GetString(Convert.FromBase64String(auth.Parameter ?? "")).Split(':', 2);
+                    context.Request.QueryString = context.Request.QueryString.Add("email", login[0]).Add("password", login.ElementAtOrDefault(1) ?? "");
+                }
                 try
                 {
                     await next(context);

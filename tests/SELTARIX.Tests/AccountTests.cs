@@ -1,3 +1,6 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
 using Rallara.StoreLocator.DataExport.v20;
 using SELTARIX.Core;
 using SELTARIX.Core.ViewModels;
@@ -41,6 +44,45 @@ public class AccountTests
         new CustomerData().Init(new BaseViewModel().DbLoadCustomer("login_data").JsonText);
         Assert.Equal("Els", CustomerData.customerInf.FirstName);
         Assert.Equal(email, CustomerData.customerInf.AccountEmail.EmailAddress);
+    }
+
+    [Fact]
+    public void A_logged_in_customer_goes_as_its_data_contract()
+    {
+        LogIn();
+        var contract = new DataContractSerializer(typeof(Customer));
+        var xml = new MemoryStream();
+        contract.WriteObject(xml, CustomerData.customerInf);
+        xml.Position = 0;
+        var customer = (Customer)contract.ReadObject(xml);
+        Assert.Equal(Gender.FEMALE, customer.Gender);
+        Assert.Contains(customer.AccountEmail.Optins, o => o.OptinType == OptinTypeEmail.VIP && o.Value);
+        Assert.Equal(PreferenceType.FAVORITE_SHOP, customer.Preferences.Single().PreferenceType);
+    }
+
+    [Fact]
+    public void The_email_and_password_of_a_login_stay_out_of_the_url()
+    {
+        var proxy = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
+        try
+        {
+            PointAt("http://" + proxy.LocalEndpoint);
+            var login = Task.Run(() => new DataManager().loginUser("anna.devries@example.com", "Welkom01", Device));
+            string line;
+            using (var request = proxy.AcceptTcpClient())
+                line = new StreamReader(request.GetStream()).ReadLine();
+            proxy.Stop();
+            Assert.NotEqual(0, login.Result.ResponseCode);
+            Assert.Contains("/LoginUser?", line);
+            Assert.DoesNotContain("anna.devries", line);
+            Assert.DoesNotContain("Welkom01", line);
+        }
+        finally
+        {
+            proxy.Stop();
+            PointAt(Service.Url);
+        }
     }
 
     [Fact]

@@ -38,6 +38,31 @@ public class CacheAndFilterTests
             Assert.Equal(list.Value, string.Join(",", TestEnvironment.Await(() => screen.Stores).Select(s => s.ShopName)));
             Assert.Equal(3, DataSingleton.StoresList.storeList.Count);
         }
+
+        var changed = new StoreScreen();
+        var model = new StoreListViewModel(changed);
+        model.Init(StoreItemViewModel.TypeShop.VD);
+        TestEnvironment.Await(() => changed.Stores);
+        model.TypeShop = StoreItemViewModel.TypeShop.DalroTro;
+        Assert.Equal("La Place Utrecht", string.Join(",", model.Stores.Select(s => s.ShopName)));
+        model.TypeShop = StoreItemViewModel.TypeShop.Unknown;
+        Assert.Equal(3, model.Stores.Count);
+    }
+
+    [Fact]
+    public void A_save_replaces_its_keys_entry_and_a_delete_of_a_present_or_absent_key_leaves_the_cache_working()
+    {
+        TestEnvironment.ClearCache();
+        var cache = new BaseViewModel();
+        cache.DbSaveVouchers("vouchers", "[1]", DateTime.UtcNow.AddHours(1));
+        cache.DbSaveVouchers("vouchers", "[1,2]", DateTime.UtcNow.AddHours(1));
+        Assert.Equal("[1,2]", cache.DbLoadCustomer("vouchers").JsonText);
+
+        cache.DbDelete("vouchers");
+        Assert.Null(cache.DbLoadCustomer("vouchers"));
+        cache.DbDelete("vouchers");
+        cache.DbSave("static", "[]", DateTime.UtcNow.AddHours(1));
+        Assert.Equal("[]", cache.DbLoadCustomer("static").JsonText);
     }
 
     [Fact]

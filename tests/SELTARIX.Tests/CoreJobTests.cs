@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using Rallara.StoreLocator.DataExport.v14;
 using Rallara.StoreLocator.DataExport.v15;
 using SELTARIX.Core.ViewModels;
@@ -76,6 +77,9 @@ public class CoreJobTests
         Await(() => search.Articles.Count == 3 ? search.Articles : null);
         search.Init("jurk", 2);
         Assert.Equal(4, Await(() => search.Articles.Count == 4 ? search.Articles : null).Select(a => a.Link).Distinct().Count());
+        var found = search.Articles;
+        search.Init("jurk", 3); // past the last page
+        Assert.Equal(4, Await(() => ReferenceEquals(search.Articles, found) ? null : search.Articles).Count);
 
         var none = new ArticleSearchResultsListViewModel();
         none.Init("xyz");
@@ -190,5 +194,6 @@ public class CoreJobTests
         new PushNotificationRegistrationService().UnRegisterAsync("device-test", "APNS", "2.0", r => unregistered = r);
         Assert.Equal(0, Await(() => unregistered).ResponseCode);
         Assert.False(Service.IsRegistered("device-test"));
+        new DataContractSerializer(typeof(object), [typeof(RegistrationResponseMessage), typeof(UnRegistrationResponseMessage)]).WriteObject(Stream.Null, unregistered);
     }
 }

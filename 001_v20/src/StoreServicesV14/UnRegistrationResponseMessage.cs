@@ -2,7 +2,7 @@ namespace Rallara.StoreLocator.DataExport.v14
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Name = "RegistrationResponseMessage", Namespace = "http://retail.example/storeservices/1.4/")]
+    [DataContract(Name = "UnRegistrationResponseMessage", Namespace = "http://retail.example/storeservices/1.4/")]
     public class UnRegistrationResponseMessage
     {
         [DataMember]

@@ -5,6 +5,6 @@ namespace Rallara.StoreLocator.DataExport.v20
     [DataContract(Name = "Gender", Namespace = "http://retailer.example/storeservices/2.0/")]
     public enum Gender
     {
-        MALE, FEMALE, UNKNOWN
+        [EnumMember] MALE, [EnumMember] FEMALE, [EnumMember] UNKNOWN
     }
 }

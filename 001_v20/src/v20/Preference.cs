@@ -5,7 +5,9 @@ namespace Rallara.StoreLocator.DataExport.v20
     [DataContract(Name = "PreferenceType", Namespace = "http://retailer.example/storeservices/2.0/")]
     public enum PreferenceType
     {
+        [EnumMember]
         BRAND,
+        [EnumMember]
         FAVORITE_SHOP
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using ModernHttpClient;
@@ -142,17 +143,25 @@ namespace SELTARIX.Core
 
         /// <summary>
         /// Calls a 2.0 customer call of the StoreService with the query's name-value pairs (and the customer as its body),
-        /// and reads the answer; null when the service cannot be reached.
+        /// and reads the answer; null when the service cannot be reached. An e-mail address and password are not put in
+        /// the URL: they go as the Basic credentials of the Authorization header.
         /// </summary>
         internal static T Call<T>(string call, Customer body, params string[] query) where T : class
         {
-            var parameters = Enumerable.Range(0, query.Length / 2)
+            var credentials = Enumerable.Range(0, query.Length / 2).Where(i => query[2 * i] == "email" || query[2 * i] == "password")
+                .ToDictionary(i => query[2 * i], i => query[2 * i + 1] ?? "");
+            var parameters = Enumerable.Range(0, query.Length / 2).Where(i => !credentials.ContainsKey(query[2 * i]))
                 .Select(i => query[2 * i] + "=" + Uri.EscapeDataString(query[2 * i + 1] ?? ""));
             var url = string.Format("{0}/{1}/2.0/{2}?{3}", "http://service.example/", "StoreService", call, string.Join("&", parameters));
             try
             {
                 using (var client = new HttpClient(new NativeMessageHandler()))
                 {
+                    if (credentials.Count > 0)
+                    {
+                        var login = credentials.GetValueOrDefault("email") + ":" + credentials.GetValueOrDefault("password");
+                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(login)));
+                    }
                     var response = body == null ? client.GetAsync(url).Result
                         : client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
                     return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);

@@ -59,13 +59,18 @@ namespace SELTARIX.Core.ViewModels
 
         public void DbDelete(string cacheKey)
         {
-            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
-            db.BeginTransaction();
-            db.CreateTable<JsonCacheObject>();
-            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
-            var d = db.Delete(jsonCacheObject);
-            var u = db.Update(jsonCacheObject);
-            db.Commit();
+            lock (_dbLock)
+            {
+                var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
+                db.BeginTransaction();
+                db.CreateTable<JsonCacheObject>();
+                var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
+                if (jsonCacheObject != null)
+                {
+                    var d = db.Delete(jsonCacheObject);
+                }
+                db.Commit();
+            }
         }
 
         static readonly object _dbLock = new object();
@@ -171,23 +176,7 @@ namespace SELTARIX.Core.ViewModels
 
         public void DbSaveSessionToken(string cacheKey, string token)
         {
-            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
-            db.BeginTransaction();
-            db.CreateTable<JsonCacheObject>();
-            var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
-            if (jsonCacheObject == null)
-            {
-                var i = db.Insert(new JsonCacheObject { CacheKey = cacheKey, CacheTTL = DateTime.MinValue, JsonText = token });
-                db.Commit();
-            }
-            else
-            {
-                jsonCacheObject.CacheKey = cacheKey;
-                jsonCacheObject.CacheTTL = DateTime.MinValue;
-                jsonCacheObject.JsonText = token;
-                var u = db.Update(jsonCacheObject);
-                db.Commit();
-            }
+            DbSave(cacheKey, token, DateTime.MinValue);
         }
 
         public string DbSessionTokenLoad(string cacheKey)
@@ -207,16 +196,7 @@ namespace SELTARIX.Core.ViewModels
 
         public void DbSaveVouchers(string cacheKey, String json, DateTime cacheTTL)
         {
-            var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
-            db.BeginTransaction();
-            db.CreateTable<Voucher>();
-            var jsonCacheObject = db.Table<Voucher>().FirstOrDefault();
-            if (jsonCacheObject == null)
-            {
-                var i = db.Insert(
-                    new JsonCacheObject { CacheKey = cacheKey, CacheTTL = cacheTTL, JsonText = json });
-            }
-            db.Commit();
+            DbSave(cacheKey, json, cacheTTL);
         }
 
         #region Webcode
@@ -268,19 +248,21 @@ namespace SELTARIX.Core.ViewModels
                     return;
                 }
 
-                var client = new HttpClient(new NativeMessageHandler());
-                try
+                using (var client = new HttpClient(new NativeMessageHandler()))
                 {
-                    using (var stream = await client.GetStreamAsync(url))
+                    try
                     {
-                        var responseText = new StreamReader(stream).ReadToEnd();
-                        responseJsonHandler(responseText, cacheKey, true);
+                        using (var stream = await client.GetStreamAsync(url))
+                        {
+                            var responseText = new StreamReader(stream).ReadToEnd();
+                            responseJsonHandler(responseText, cacheKey, true);
+                        }
                     }
-                }
-                catch (Exception ex)
-                {
-                    responseJsonHandler(null, cacheKey, true);
-                    ReportError(string.Format("{0} : Sorry - problem seen {1}", GetType().FullName, ex.Message));
+                    catch (Exception ex)
+                    {
+                        responseJsonHandler(null, cacheKey, true);
+                        ReportError(string.Format("{0} : Sorry - problem seen {1}", GetType().FullName, ex.Message));
+                    }
                 }
             }
             catch (Exception ex)

@@ -15,6 +15,7 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
     StoreItemViewModel.TypeShop _typeShop;
     bool isLoading;
     List<StoreItemViewModel> stores;
+    List<StoreItemViewModel> allStores;
     GeoPoint centerMap;
     List<MapItem> mapItems;
 
@@ -44,7 +45,7 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
       get { return stores; }
       set
       {
-        stores = value;
+        stores = allStores = value;
         FilterByTypeShop();
       }
     }
@@ -168,13 +169,14 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
 
     void FilterByTypeShop()
     {
-      if (Stores == null || TypeShop == StoreItemViewModel.TypeShop.Unknown)
+      if (allStores == null || TypeShop == StoreItemViewModel.TypeShop.Unknown)
       {
+        stores = allStores;
         return;
       }
-      if (Stores.Any())
+      if (allStores.Any())
       {
-        stores = Stores.Where(store => store.Type == TypeShop).ToList();
+        stores = allStores.Where(store => store.Type == TypeShop).ToList();
       }
     }
   }

@@ -154,6 +154,10 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
 
         void LoadData(string s, string key, bool inCache)
         {
+            if (s == null)
+            {
+                return;
+            }
             var json_data = JsonConvert.DeserializeObject<FredHopperPage>(s);
 
             if (json_data.Articles.Any())

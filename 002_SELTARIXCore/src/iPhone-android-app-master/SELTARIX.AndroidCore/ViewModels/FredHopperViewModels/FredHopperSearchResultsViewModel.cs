@@ -55,6 +55,10 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
 
         void LoadData(string s, string key, bool inCache)
         {
+            if (s == null)
+            {
+                return;
+            }
             var json_data = JsonConvert.DeserializeObject<FredHopperPage>(s);
 
             if (json_data.Articles.Any())
@@ -72,7 +76,7 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
             }
             else
             {
-                Articles = new List<ArticleDetailViewModel>();
+                Articles = new List<ArticleDetailViewModel>(Articles);
             }
 
             if (inCache)

@@ -244,6 +244,10 @@ namespace Android.OS
 {
 	public class Bundle : Java.Lang.Object
 	{
+		readonly Dictionary<string, string> strings = new Dictionary<string, string> ();
+
+		public void PutString (string key, string value) => strings [key] = value;
+		public string GetString (string key) => strings.TryGetValue (key, out var value) ? value : null;
 	}
 
 	public enum BuildVersionCodes

@@ -70,10 +70,10 @@ public class AccountJobTests
         Assert.Contains("#textViewDialogMessage \"Dit e-mailadres is reeds bekend.",
             phone.Do(Step2("anna.devries@example.com", "anna.devries@example.com", "geheim", "geheim")));
         phone.Do("tap buttonok");
-        Assert.Contains("#VIPEmailAddressEditText \"piet@example.com\"", phone.Do(Step2("piet@example.com", "piet@example.com", "geheim", "geheim")));
+        Assert.Contains("#VIPEmailAddressEditText \"Piet.Puk@Example.com\"", phone.Do(Step2("Piet.Puk@Example.com", "Piet.Puk@Example.com", "geheim", "geheim")));
         // Back from step 3 and Next again (the fields come back empty on the stand-in)
         Assert.Contains("#step2Button", phone.Do("back"));
-        Assert.Contains("#step3Button", phone.Do(Step2("piet@example.com", "piet@example.com", "geheim", "geheim")));
+        Assert.Contains("#step3Button", phone.Do(Step2("Piet.Puk@Example.com", "Piet.Puk@Example.com", "geheim", "geheim")));
         Assert.Contains("url=https://m.webshop.example/algemene-voorwaarden", phone.Do("tap conditionsButton"));
         Assert.Contains("#RegisterVIPNumberEditText hint=\"VIP-kaartnummer\" disabled", phone.Do("back", "tap becomeVIPCheckBox"));
         phone.Do("tap subscribeCheckBox", "tap acceptConditionsCheckBox");
@@ -98,12 +98,19 @@ public class AccountJobTests
         var edit = phone.Do("tap editButton");
         Assert.Contains("#EditProfileFirstNameEditText \"Anna\"", edit);
         Assert.Contains("#residenceHouseNumberEditText \"263\"", edit);
-        phone.Do("type EditProfileFirstNameEditText Annie", "type EditProfilePhoneNumberEditText 0687654321");
+        phone.Do("type EditProfileFirstNameEditText Annie", "type EditProfilePhoneNumberEditText 0687654321", "type residenceStreetEditText Keizersgracht");
         Assert.Contains("#dialogTitle \"Succes\"", phone.Do("menu saveButton"));
         phone.Do("tap buttonok", "back", "menu home", "tap leftDrawer 0");
         var changed = phone.Do([.. RightDrawer, "tap rightMenu 0"]);
         Assert.Contains("#firstNameValueText \"Annie\"", changed);
         Assert.Contains("#phoneNumberValueText \"0687654321\"", changed);
+        // with no invoice or delivery address of her own, both are the edited residence
+        var addresses = phone.Do("tap editButton");
+        Assert.Contains("#invoiceAddressStreetEditText \"Keizersgracht\"", addresses);
+        Assert.Contains("#deliveryAddressStreetEditText \"Keizersgracht\"", addresses);
+        phone.Do("type invoiceAddressStreetEditText Herengracht", "type residenceHouseNumberEditText");
+        Assert.Contains("#dialogTitle \"Succes\"", phone.Do("menu saveButton"));
+        Assert.Contains("#invoiceAddressStreetEditText \"Herengracht\"", phone.Do("tap buttonok", "back", "tap editButton"));
     }
 
     [Fact]

@@ -99,6 +99,9 @@ public class ShopAndStoreJobTests
 
         Assert.Contains("markers=1", phone.Do("tap showOnMapText"));
         Assert.Contains("external android.intent.action.VIEW http://maps.google.nl/maps?saddr=51.92,4.48&daddr=52.", phone.Do("back", "tap showDirectionsText"));
+        var again = phone.Do("back", "tap showDirectionsText");
+        Assert.Contains("external android.intent.action.VIEW http://maps.google.nl/maps?saddr=51.92,4.48&daddr=52.", again);
+        Assert.DoesNotContain("ProgressDialog", again);
     }
 
     [Fact]
@@ -111,7 +114,9 @@ public class ShopAndStoreJobTests
         Assert.Contains("[1] TextView \"VD Utrecht Hoog Catharijne\"", found);
         Assert.DoesNotContain("Amsterdam", found);
         Assert.Contains("activity StoreActivity \"VD Utrecht Hoog Catharijne\"", phone.Do("tap android:list 1"));
-        Assert.Contains("Geen winkels gevonden", phone.Do("back", "back", "type search xyz"));
+        var none = phone.Do("back", "type search xyz");
+        Assert.Contains("Geen winkels gevonden", none);
+        Assert.DoesNotContain("Hoog", none);
     }
 
     [Fact]
@@ -121,6 +126,7 @@ public class ShopAndStoreJobTests
         phone.Do("menu home", "tap notification_holder", "tap rightMenu 1", "link https://m.webshop.example/p/1101");
         Assert.Contains("url=https://m.webshop.example/account/wishlist.jsf", phone.Do("back"));
         Assert.Contains("#welcomeText", phone.Do("back"));
+        Assert.Contains("#welcomeText", phone.Do("menu home", "tap leftDrawer 4", "back"));
         Assert.Contains("home screen (the app is closed)", phone.Do("back"));
     }
 }

@@ -105,8 +105,7 @@ namespace SELTARIX.Droid
 
 			RunOnUiThread(() =>
 				{
-					if (stores.Any())
-						list.Adapter = new StoreAdapter(this, stores);
+					list.Adapter = new StoreAdapter(this, stores);
 					if (_dialog != null)
 						_dialog.Dismiss();
 				});

@@ -45,7 +45,7 @@ namespace SELTARIX.Droid
 				var item = (Brand) _grid.GetItemAtPosition(e.Position);
 				item.IsChecked = !item.IsChecked;
 
-				var container = (ViewGroup)_grid.GetChildAt(e.Position);
+				var container = (ViewGroup)e.View;
 				var checkbox = container.FindViewById<CheckBox>(Resource.Id.checkbox);
 				checkbox.Checked = item.IsChecked;
 			};

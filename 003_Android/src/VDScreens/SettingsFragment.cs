@@ -143,7 +143,7 @@ namespace SELTARIX.Droid
 		public void OnCheckedChanged (CompoundButton switchButtonView, bool isChecked)
 		{
 			DataManager createSvc = new DataManager();
-			var success = createSvc.updateProfile(CustomerSimple(CustomerData.customerInf), (CustomerData.customerInf != null && !string.IsNullOrEmpty(CustomerData.customerInf.VIPCardNumber)), Utility.GetUniqueDeviceIDperUser(this.Activity));
+			var success = CustomerData.customerInf != null && createSvc.updateProfile(CustomerSimple(CustomerData.customerInf), (CustomerData.customerInf != null && !string.IsNullOrEmpty(CustomerData.customerInf.VIPCardNumber)), Utility.GetUniqueDeviceIDperUser(this.Activity));
 		    if (success)
 		    {
 		        Utility.ShowAlert(Activity, "Gewijzigd", "De instelling is succesvol gewijzigd.");

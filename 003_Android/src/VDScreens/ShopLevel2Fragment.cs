@@ -56,8 +56,11 @@ namespace SELTARIX.Droid
 			}
 			_headerImage.Visibility = ViewStates.Gone;
 
-			_dialog = Utility.ShowStyledProgressDialog (this.Activity, "", "Details ophalen ...", true);
-			ThreadPool.QueueUserWorkItem (o => {new CategoryList(this).AsyncLoad (Category.CategoryLinkId, 1);});
+			if (Category != null)
+			{
+				_dialog = Utility.ShowStyledProgressDialog (this.Activity, "", "Details ophalen ...", true);
+				ThreadPool.QueueUserWorkItem (o => {new CategoryList(this).AsyncLoad (Category.CategoryLinkId, 1);});
+			}
 
 			_list.ItemClick += (sender, e) => 
 			{
@@ -149,7 +152,7 @@ namespace SELTARIX.Droid
 
 		public void refreshCategoryList(List<CategoryItem> categories)
 		{
-			Activity.RunOnUiThread (() =>
+			Activity?.RunOnUiThread (() =>
 				{
 					_list.Adapter = new SubCategoryAdapter (this, categories);
 					_list.Invalidate ();
@@ -161,7 +164,7 @@ namespace SELTARIX.Droid
 
 		public void showArticlesUrl(string strUrl)
 		{
-			this.Activity.RunOnUiThread (() => {
+			this.Activity?.RunOnUiThread (() => {
 				if (_dialog != null) {
 					_dialog.Dismiss();
 				}

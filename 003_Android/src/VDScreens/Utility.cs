@@ -133,7 +133,7 @@ namespace SELTARIX.Droid
 				idNames.Add(name);
 				if (name.StartsWith("_"))
 				{
-					name = field.Name.Substring(1);
+					name = name.Substring(1);
 				}
 
 				idNames.Add(name);

@@ -34,7 +34,7 @@ namespace SELTARIX.Droid
 				}
 				var links = socialMedia.SocialMediaItems;
 				if (links != null) {
-					Activity.RunOnUiThread (() => {
+					Activity?.RunOnUiThread (() => {
 						_socialMediaList.Adapter = new ArrayAdapter<string> (Activity, Resource.Layout.ListItemText, links.Select (link => link.Name).ToList ());
 						_socialMediaList.ItemClick += (sender, e) => StartActivity (WebViewActivity.CreateIntent (Activity, links [e.Position].Name, links [e.Position].Link));
 					});

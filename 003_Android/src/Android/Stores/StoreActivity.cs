@@ -83,6 +83,7 @@ namespace SELTARIX.Droid
 			};
 
 			_showDirectionsText.Click += (object sender, EventArgs e) => {
+				_location = null;
 				_dialog = Utility.ShowStyledProgressDialog (this, "", GetString (Resource.String.progress_dialog_title_location), false);
 
 				var manager = (LocationManager)GetSystemService (LocationService);
@@ -95,6 +96,7 @@ namespace SELTARIX.Droid
         protected override void OnDestroy()
         {
             SupportActionBar.TitleFormatted = Utility.SetActionBarTitle(this, strTitle);
+            ((LocationManager)GetSystemService(LocationService)).RemoveUpdates(this);
             base.OnDestroy();
         }
 

@@ -61,9 +61,13 @@ namespace SELTARIX.Droid
 						arrEditText[i].Text = arrEditText[i].Text.Trim();
 					}
 				}
+				_emailAddressEditText.FocusChange -= EditText_FocusChange;
 				_emailAddressEditText.FocusChange += EditText_FocusChange;
+				_repeatEmailAddressEditText.FocusChange -= EditText_FocusChange;
 				_repeatEmailAddressEditText.FocusChange += EditText_FocusChange;
+				_passwordEditText.FocusChange -= EditText_FocusChange;
 				_passwordEditText.FocusChange += EditText_FocusChange;
+				_repeatPasswordEditText.FocusChange -= EditText_FocusChange;
 				_repeatPasswordEditText.FocusChange += EditText_FocusChange;
 				
 				_passwordEditText.SetTypeface(Android.Graphics.Typeface.Default,Android.Graphics.TypefaceStyle.Normal);
@@ -108,6 +112,7 @@ namespace SELTARIX.Droid
 					
 					boolFormDataComplete = false;
 					
+					_passwordWarnTextView.Text = this.Activity.Resources.GetString(Resource.String.imagineReg_PasswordMismatch);
 					_passwordWarnTextView.Visibility = ViewStates.Visible;
 					boolPasswordMisMatch = true;
 				}
@@ -154,7 +159,7 @@ namespace SELTARIX.Droid
 		
 		public bool ValidateEmail(string strEmail)
 		{
-			Regex regExInternet = new Regex(@"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$");
+			Regex regExInternet = new Regex(@"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$", RegexOptions.IgnoreCase);
 			
 			return regExInternet.IsMatch(strEmail);
 		}

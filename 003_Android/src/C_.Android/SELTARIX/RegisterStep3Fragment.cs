@@ -37,11 +37,16 @@ namespace SELTARIX.Droid
 		private Button _step3Button;
 		private Button _conditionsButton;
 		
-		private string FilledInEmail;
+		private const string FILLED_IN_EMAIL = "FilledInEmail";
+		
+		public RegisterStep3Fragment()
+		{
+		}
 		
 		public RegisterStep3Fragment(String email)
 		{
-			FilledInEmail = email;
+			Arguments = new Bundle();
+			Arguments.PutString(FILLED_IN_EMAIL, email);
 		}
 		
 		public override View OnCreateView(LayoutInflater layoutInflater, ViewGroup viewGroup, Bundle bundle)
@@ -55,7 +60,7 @@ namespace SELTARIX.Droid
 				activity.NextStep();
 			};
 			
-			this._VIPEmailAddressEditText.Text = FilledInEmail;
+			this._VIPEmailAddressEditText.Text = Arguments.GetString(FILLED_IN_EMAIL);
 			
 			this._becomeVIPCheckBox.CheckedChange += (object sender, CompoundButton.CheckedChangeEventArgs e) => 
 			{

@@ -292,27 +292,27 @@ namespace SELTARIX.Droid
 
 					RunOnUiThread(()=>{
 						UpdateMenuItem (_rightMenu, _shoppingCartMenuItem);
-					});
 
-					if(_oProfileMenuView != null)
-					{
-						var parentCounterContainer = _oProfileMenuView.FindViewById<RelativeLayout>(Resource.Id.badge_view);
-						if(parentCounterContainer != null)
+						if(_oProfileMenuView != null)
 						{
-							var counterLabel = parentCounterContainer.FindViewById<TextView>(Resource.Id.badge_text_view);
-							if(counterLabel != null)
+							var parentCounterContainer = _oProfileMenuView.FindViewById<RelativeLayout>(Resource.Id.badge_view);
+							if(parentCounterContainer != null)
 							{
-								counterLabel.Text  = _numberOfItemsInShoppingCart.ToString();
-								if(_numberOfItemsInShoppingCart > 0) { 
-									parentCounterContainer.Visibility = Android.Views.ViewStates.Visible;
-								} 
-								else 
+								var counterLabel = parentCounterContainer.FindViewById<TextView>(Resource.Id.badge_text_view);
+								if(counterLabel != null)
 								{
-									parentCounterContainer.Visibility = Android.Views.ViewStates.Invisible;
+									counterLabel.Text  = _numberOfItemsInShoppingCart.ToString();
+									if(_numberOfItemsInShoppingCart > 0) { 
+										parentCounterContainer.Visibility = Android.Views.ViewStates.Visible;
+									} 
+									else 
+									{
+										parentCounterContainer.Visibility = Android.Views.ViewStates.Invisible;
+									}
 								}
 							}
 						}
-					}
+					});
 				}
 			}catch(System.Exception exception) { Log.Warn(TAG, exception.Message);}
 		}
@@ -517,7 +517,7 @@ namespace SELTARIX.Droid
 				Finish ();
 			} else {
 				int numberOfParents = SupportFragmentManager.BackStackEntryCount;
-				if (numberOfParents == 1) {
+				if (numberOfParents <= 1) {
 					try
 					{
 						OnMenuClicked (_leftDrawer, 0, false);

@@ -267,7 +267,7 @@ namespace SELTARIX.Droid
 				ProfileAddress = new Address {
 						
 					Street = _residenceStreetEditText.Text,
-					HouseNumber = (int)Convert.ToInt16 (_residenceHouseNumberEditText.Text),
+					HouseNumber = ParseHouseNumber (_residenceHouseNumberEditText),
 					HouseNumberExt = residenceHouseNumberExt,
 					PostalCode = _residencePostalCodeEditText.Text,
 					City = _residenceCityEditText.Text,
@@ -277,40 +277,40 @@ namespace SELTARIX.Droid
 
 				DeliveryAddress = regCust.DeliveryAddress != null ? new Address {
 							
-					Street = regCust.DeliveryAddress.Street,
-					HouseNumber = regCust.DeliveryAddress.HouseNumber,
-					HouseNumberExt = regCust.DeliveryAddress.HouseNumberExt,	
-					PostalCode = regCust.DeliveryAddress.PostalCode,
-					City = regCust.DeliveryAddress.City,
+					Street = _deliveryAddressStreetEditText.Text,
+					HouseNumber = ParseHouseNumber (_deliveryAddressHouseNumberEditText),
+					HouseNumberExt = _deliveryAddressHouseNumberExtEditText.Text,	
+					PostalCode = _deliveryAddressPostalCodeEditText.Text,
+					City = _deliveryAddressCityEditText.Text,
 					CountryCode = regCust.DeliveryAddress.CountryCode,
 					Optins = new OptinAddress[] {}
 				} : new Address {
 						
-					Street = regCust.ProfileAddress.Street,
-					HouseNumber = regCust.ProfileAddress.HouseNumber,
-					HouseNumberExt = regCust.ProfileAddress.HouseNumberExt,	
-					PostalCode = regCust.ProfileAddress.PostalCode,
-					City = regCust.ProfileAddress.City,
+					Street = _residenceStreetEditText.Text,
+					HouseNumber = ParseHouseNumber (_residenceHouseNumberEditText),
+					HouseNumberExt = residenceHouseNumberExt,	
+					PostalCode = _residencePostalCodeEditText.Text,
+					City = _residenceCityEditText.Text,
 					CountryCode = "NL",
 					Optins = new OptinAddress[] {}
 				},
 
 				InvoiceAddress = regCust.InvoiceAddress != null ? new Address {
 							
-					Street = regCust.InvoiceAddress.Street,
-					HouseNumber = regCust.InvoiceAddress.HouseNumber,
-					HouseNumberExt = regCust.InvoiceAddress.HouseNumberExt,	
-					PostalCode = regCust.InvoiceAddress.PostalCode,
-					City = regCust.InvoiceAddress.City,
+					Street = _invoiceAddressStreetEditText.Text,
+					HouseNumber = ParseHouseNumber (_invoiceAddressHouseNumberEditText),
+					HouseNumberExt = _invoiceAddressHouseNumberExtEditText.Text,	
+					PostalCode = _invoiceAddressPostalCodeEditText.Text,
+					City = _invoiceAddressCityEditText.Text,
 					CountryCode = regCust.InvoiceAddress.CountryCode,
 					Optins = new OptinAddress[] {}
 				} : new Address {
 						
-					Street = regCust.ProfileAddress.Street,
-					HouseNumber = regCust.ProfileAddress.HouseNumber,
-					HouseNumberExt = regCust.ProfileAddress.HouseNumberExt,	
-					PostalCode = regCust.ProfileAddress.PostalCode,
-					City = regCust.ProfileAddress.City,
+					Street = _residenceStreetEditText.Text,
+					HouseNumber = ParseHouseNumber (_residenceHouseNumberEditText),
+					HouseNumberExt = residenceHouseNumberExt,	
+					PostalCode = _residencePostalCodeEditText.Text,
+					City = _residenceCityEditText.Text,
 					CountryCode = "NL",
 					Optins = new OptinAddress[] {}
 				},
@@ -365,6 +365,13 @@ namespace SELTARIX.Droid
 			};
 
 			return customerForPersist;
+		}
+
+		static int ParseHouseNumber (EditText editText)
+		{
+			int houseNumber;
+			int.TryParse (editText.Text, out houseNumber);
+			return houseNumber;
 		}
 	}
 }

@@ -146,12 +146,12 @@ namespace SELTARIX.Droid
 
 			public long GetCombinedChildId (long groupId, long childId)
 			{
-				return groupId;
+				return long.MinValue | ((groupId & 0x7FFFFFFF) << 32) | (childId & 0xFFFFFFFF);
 			}
 
 			public long GetCombinedGroupId (long groupId)
 			{
-				return groupId;
+				return (groupId & 0x7FFFFFFF) << 32;
 			}
 
 			public Java.Lang.Object GetGroup (int groupPosition)

@@ -122,6 +122,9 @@ namespace SELTARIX.Droid
 			_loginButton.Enabled = false;
 			_loginButton.Text = GetString (Resource.String.login_button_loading);
 
+			string email = _emailAddressEditText.Text;
+			string password = _passwordEditText.Text;
+
 			// User clicked Login Button - attempt to contact server and login.
 			var t1 = new System.Threading.Tasks.Task (() => {
 
@@ -133,8 +136,8 @@ namespace SELTARIX.Droid
 				if (isRegistered) {
 
 					LoginUserResponse loginResponse = new DataManager ().loginUser (
-						_emailAddressEditText.Text,
-						_passwordEditText.Text, 
+						email,
+						password, 
 						Utility.GetUniqueDeviceIDperUser (this));
 
 					// return to Main Thread to perform UI tasks
@@ -173,7 +176,14 @@ namespace SELTARIX.Droid
 							}
 						});	
 				} else {
-					Utility.ShowAlert (this, "Fout", "Er is iets mis gegaan tijdens het inloggen op jouw account.");
+					RunOnUiThread (() => 
+						{
+							_loginProgress.Visibility = ViewStates.Gone;
+							_loginButton.Enabled = true;
+							_loginButton.Text = GetString (Resource.String.login_button_inloggen);
+
+							Utility.ShowAlert (this, "Fout", "Er is iets mis gegaan tijdens het inloggen op jouw account.");
+						});
 				}
 			});
 

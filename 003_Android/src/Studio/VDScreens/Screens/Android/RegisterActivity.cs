@@ -151,27 +151,34 @@ namespace SELTARIX.Droid
                     {
                         _oDialog = Utility.ShowStyledProgressDialog(this, "", "Laden", false);
 
-                        var oResponse = NegotiationTokenService.CreateNewUserToken(oCustomer.AccountEmail.EmailAddress, _RegisterStep2Fragment._passwordEditText.Text);
-
-                        _oDialog.Dismiss();
-
-                        if (oResponse.NegotiationToken != null)
+                        new System.Threading.Tasks.Task(() =>
                         {
-                            _step3View.SetBackgroundResource(Resource.Color.orange);
-                            _step3ImageView.SetImageResource(Resource.Drawable.icon_tab3_active);
+                            var oResponse = NegotiationTokenService.CreateNewUserToken(oCustomer.AccountEmail.EmailAddress, strPassword);
 
-                            boolAccountExists = false;
-                            boolAccountChecked = true;
+                            RunOnUiThread(() =>
+                            {
+                                _oDialog.Dismiss();
 
-                            mFragmentManager.BeginTransaction().Replace(Resource.Id.fragmentContainer, _fragment).AddToBackStack(null).Commit();
-                            this._currentStep++;
+                                if (oResponse.NegotiationToken != null)
+                                {
+                                    _step3View.SetBackgroundResource(Resource.Color.orange);
+                                    _step3ImageView.SetImageResource(Resource.Drawable.icon_tab3_active);
 
-                            return;
-                        }
+                                    boolAccountExists = false;
+                                    boolAccountChecked = true;
 
-                        Utility.ShowAlert(this, "Fout", "Dit e-mailadres is reeds bekend.\nGebruik een ander e-mailadres om verder te gaan.");
+                                    mFragmentManager.BeginTransaction().Replace(Resource.Id.fragmentContainer, _fragment).AddToBackStack(null).Commit();
+                                    this._currentStep++;
+
+                                    return;
+                                }
+
+                                Utility.ShowAlert(this, "Fout", "Dit e-mailadres is reeds bekend.\nGebruik een ander e-mailadres om verder te gaan.");
                         
-                        boolAccountExists = true;
+                                boolAccountExists = true;
+                            });
+                        }).Start();
+                        return;
                     }
 
                     break;
@@ -215,45 +222,62 @@ namespace SELTARIX.Droid
 
                     _oDialog = Utility.ShowStyledProgressDialog(this, "", "Laden", false);
 
-                    DataManager dataManager = new DataManager();
+                    bool becomeVIP = _RegisterStep3Fragment._becomeVIPCheckBox.Checked;
 
-                    //Register device
-                    if (dataManager.registerDevice(Utility.GetUniqueDeviceIDperUser(this)) == true)
+                    new System.Threading.Tasks.Task(() =>
                     {
-                        var oResponse = new DataManager().createUser(oCustomer, strPassword, Utility.GetUniqueDeviceIDperUser(this), _RegisterStep3Fragment._becomeVIPCheckBox.Checked);
-                        if (oResponse == true)
+                        DataManager dataManager = new DataManager();
+
+                        //Register device
+                        if (dataManager.registerDevice(Utility.GetUniqueDeviceIDperUser(this)) == true)
                         {
-                            //Login
-                            LoginUserResponse loginUserResponse = dataManager.loginUser(oCustomer.AccountEmail.EmailAddress, strPassword, Utility.GetUniqueDeviceIDperUser(this));
-                            if (loginUserResponse.ResponseCode == 0)
+                            var oResponse = new DataManager().createUser(oCustomer, strPassword, Utility.GetUniqueDeviceIDperUser(this), becomeVIP);
+                            if (oResponse == true)
                             {
-                                MainActivity.SharedInstance.Login();
+                                //Login
+                                LoginUserResponse loginUserResponse = dataManager.loginUser(oCustomer.AccountEmail.EmailAddress, strPassword, Utility.GetUniqueDeviceIDperUser(this));
+                                if (loginUserResponse.ResponseCode == 0)
+                                {
+                                    RunOnUiThread(() =>
+                                    {
+                                        MainActivity.SharedInstance.Login();
 
-                                _oDialog.Dismiss();
+                                        _oDialog.Dismiss();
 
-                                Utility.ShowAlertAndClose(this, "Registratie gelukt", "De registratie is gelukt, je bent nu gelijk ingelogd.");
+                                        Utility.ShowAlertAndClose(this, "Registratie gelukt", "De registratie is gelukt, je bent nu gelijk ingelogd.");
+                                    });
+                                }
+                                else
+                                {
+                                    RunOnUiThread(() =>
+                                    {
+                                        _oDialog.Dismiss();
+
+                                        Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
+                                    });
+                                }
                             }
                             else
                             {
-                                _oDialog.Dismiss();
+                                RunOnUiThread(() =>
+                                {
+                                    _oDialog.Dismiss();
 
-                                Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
+                                    Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
+                                });
                             }
                         }
                         else
                         {
-                            _oDialog.Dismiss();
+                            RunOnUiThread(() =>
+                            {
+                                _oDialog.Dismiss();
 
-                            Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
+                                Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
+                            });
                         }
-                    }
-                    else
-                    {
-                        _oDialog.Dismiss();
+                    }).Start();
 
-                        Utility.ShowAlert(this, "Fout", "Er is iets mis gegaan tijdens het aanmaken van jouw account.");
-                    }
-                    
                     return;
 
             }
@@ -307,6 +331,11 @@ namespace SELTARIX.Droid
 
                     _step3View.SetBackgroundResource(Resource.Color.grey_color);
                     _step3ImageView.SetImageResource(Resource.Drawable.icon_tab3);
+                    if (_currentStep == 2)
+                    {
+                        _step2View.SetBackgroundResource(Resource.Color.grey_color);
+                        _step2ImageView.SetImageResource(Resource.Drawable.icon_tab2);
+                    }
                     break;
 
                 default:

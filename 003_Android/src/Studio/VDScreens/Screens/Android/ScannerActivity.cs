@@ -161,6 +161,10 @@ namespace SELTARIX.Droid
                             string strQuery = string.Format("{0}{1}", scan.FredHopperResult.SearchPage, result.Text);
                             StartActivity(WebViewActivity.CreateIntent(this, GetString(Resource.String.scanner_datainfo_label), strQuery));
                         }
+                        else
+                        {
+                            Toast.MakeText(this, string.Format(GetString(Resource.String.scanner_data_info_noresult), result.Text), ToastLength.Long).Show();
+                        }
                     }
                     else
                     {

@@ -40,7 +40,7 @@ namespace SELTARIX.Droid
                 case MainActivity.SearchType.Products:
                     {
                         Finish();
-                        StartActivity(WebViewActivity.CreateIntent(this, GetString(Resource.String.menu_search_label), CategoryList.HomePage.SearchPage + _query));
+                        StartActivity(WebViewActivity.CreateIntent(this, GetString(Resource.String.menu_search_label), CategoryList.HomePage.SearchPage + System.Net.WebUtility.UrlEncode(_query)));
                     }
                     break;
 

@@ -1,4 +1,4 @@
-namespace A {
+namespace SQLite {
 	using System;
 	using System.Threading;
 	using SQLite;

@@ -116,7 +116,7 @@ namespace SELTARIX.Core
         public PushMessages readPushMessages(string deviceId)
         {
             var response = Call<ReadMessagesResponse>("ReadMessages", null, "deviceToken", deviceId,
-                "hash", VSCodeObfuscation.HashString(Configuration.HASH + deviceId));
+                "hash", HashHelper.HashString(Configuration.HASH + deviceId));
             var messages = new PushMessages();
             if (response != null && response.Messages != null)
             {

@@ -43,7 +43,7 @@ namespace SELTARIX.Core.ViewModels.MessageViewModels
         {
             DbKey = String.Format("nocache");
 
-            string url = String.Format("{0}/{1}/1.4/ReadMessages?hash={2}&deviceToken={3}&lastSendDate={4:yyyy-MM-ddTHH:mm:ss}&test={5}", "http://service.example/", "StoreService", VSCodeObfuscation.HashString(Configuration.HASH + strDevideID), strDevideID, DateTime.UtcNow, false);
+            string url = String.Format("{0}/{1}/1.4/ReadMessages?hash={2}&deviceToken={3}&lastSendDate={4:yyyy-MM-ddTHH:mm:ss}&test={5}", "http://service.example/", "StoreService", HashHelper.HashString(Configuration.HASH + strDevideID), strDevideID, DateTime.UtcNow, false);
             WebAsyncLoad(url, DownloadCallback, DbKey, false);
         }
 
@@ -56,7 +56,7 @@ namespace SELTARIX.Core.ViewModels.MessageViewModels
             Messages = Messages.Where(x1 => x1.IsSelected == false).ToList();
             if (messageIds != "")
             {
-                string strUrl = String.Format("{0}/{1}/1.4/DeleteMessages?hash={2}&deviceToken={3}&lastSendDate={4:yyyy-MM-ddTHH:mm:ss}&test={5}&ids={6}", "http://service.example/", "StoreService", VSCodeObfuscation.HashString(Configuration.HASH + deviceId), deviceId, DateTime.UtcNow, false, messageIds);
+                string strUrl = String.Format("{0}/{1}/1.4/DeleteMessages?hash={2}&deviceToken={3}&lastSendDate={4:yyyy-MM-ddTHH:mm:ss}&test={5}&ids={6}", "http://service.example/", "StoreService", HashHelper.HashString(Configuration.HASH + deviceId), deviceId, DateTime.UtcNow, false, messageIds);
                 WebAsyncLoad(strUrl, DownloadCallback, string.Empty, false);
             }
         }

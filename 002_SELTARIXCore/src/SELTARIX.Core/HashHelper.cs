@@ -11,7 +11,7 @@ namespace SELTARIX.Core
         public const string HASH = "VD-StoreService-";
     }
 
-    public static class VSCodeObfuscation
+    public static class HashHelper
     {
         /// <summary>
         /// The SHA-256 hash of the text, as lower-case hex.

@@ -105,7 +105,7 @@ namespace SELTARIX.Core
         public BarcodeScanResponse getScannedItem(string barcode)
         {
             var response = Call<BarcodeScanResponse>("BarcodeScan", null, "barcode", barcode);
-            if (response == null || response.ResponseCode != 0)
+            if (response == null || response.ResponseCode != BarcodeScanResponse.EnumResponseCodes.Succes)
             {
                 return null;
             }

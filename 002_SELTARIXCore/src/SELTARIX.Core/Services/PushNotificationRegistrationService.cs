@@ -26,13 +26,13 @@ namespace SELTARIX.Core.Services
 
             WebRequest request = WebRequest.Create(baseRequestString);
 
-            IAsyncResult result = request.BeginGetResponse(new AsyncCallback((asynRequest) =>
+            request.BeginGetResponse(new AsyncCallback((asyncResult) =>
             {
                 try
                 {
-                    WebResponse responseStream = request.EndGetResponse(asynRequest);
+                    WebResponse response = request.EndGetResponse(asyncResult);
 
-                    using (Stream stream = responseStream.GetResponseStream())
+                    using (Stream stream = response.GetResponseStream())
                     {
                         string content = new StreamReader(stream).ReadToEnd();
                         responseHandler(JsonConvert.DeserializeObject<RegistrationResponseMessage>(content));
@@ -57,13 +57,13 @@ namespace SELTARIX.Core.Services
 
             WebRequest request = WebRequest.Create(baseRequestString);
 
-            IAsyncResult result = request.BeginGetResponse(new AsyncCallback((asynRequest) =>
+            request.BeginGetResponse(new AsyncCallback((asyncResult) =>
             {
                 try
                 {
-                    WebResponse responseStream = request.EndGetResponse(asynRequest);
+                    WebResponse response = request.EndGetResponse(asyncResult);
 
-                    using (Stream stream = responseStream.GetResponseStream())
+                    using (Stream stream = response.GetResponseStream())
                     {
                         string content = new StreamReader(stream).ReadToEnd();
                         responseHandler(JsonConvert.DeserializeObject<UnRegistrationResponseMessage>(content));

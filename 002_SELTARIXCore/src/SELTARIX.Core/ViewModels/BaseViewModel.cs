@@ -31,8 +31,7 @@ namespace SELTARIX.Core.ViewModels
             {
                 var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
                 db.CreateTable<JsonCacheObject>();
-                var result = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
-                return result;
+                return db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
             }
             catch (Exception ex)
             {
@@ -47,8 +46,7 @@ namespace SELTARIX.Core.ViewModels
             {
                 var db = NativeBridge.GetConnection(BaseViewModel.CACHE_DB_NAME);
                 db.CreateTable<ScannedItem>();
-                var result = db.Table<ScannedItem>().FirstOrDefault(x => x.Id == cacheKey);
-                return result;
+                return db.Table<ScannedItem>().FirstOrDefault(x => x.Id == cacheKey);
             }
             catch (Exception ex)
             {
@@ -67,7 +65,7 @@ namespace SELTARIX.Core.ViewModels
                 var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
                 if (jsonCacheObject != null)
                 {
-                    var d = db.Delete(jsonCacheObject);
+                    db.Delete(jsonCacheObject);
                 }
                 db.Commit();
             }
@@ -85,14 +83,14 @@ namespace SELTARIX.Core.ViewModels
                 var jsonCacheObject = db.Table<JsonCacheObject>().FirstOrDefault(x => x.CacheKey == cacheKey);
                 if (jsonCacheObject == null)
                 {
-                    var i = db.Insert(
+                    db.Insert(
                         new JsonCacheObject { CacheKey = cacheKey, CacheTTL = cacheTTL, JsonText = json });
                 }
                 else
                 {
                     jsonCacheObject.CacheTTL = cacheTTL;
                     jsonCacheObject.JsonText = json;
-                    var u = db.Update(jsonCacheObject);
+                    db.Update(jsonCacheObject);
                 }
                 db.Commit();
             }
@@ -112,7 +110,7 @@ namespace SELTARIX.Core.ViewModels
                     {
                         if (json.GiftCardResult != null)
                         {
-                            var i = db.Insert(
+                            db.Insert(
                         new ScannedItem
                         {
                             Id = barCode,
@@ -126,7 +124,7 @@ namespace SELTARIX.Core.ViewModels
                         }
                         else
                         {
-                            var i = db.Insert(
+                            db.Insert(
                        new ScannedItem
                        {
                            Id = barCode,

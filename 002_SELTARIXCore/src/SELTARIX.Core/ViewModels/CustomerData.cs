@@ -31,8 +31,7 @@ namespace SELTARIX.Core.ViewModels
         
         void LoadData(string s, string key, bool inCache)
         {
-            var json_data = JsonConvert.DeserializeObject<Customer>(s);
-			customerInf = json_data;
+            customerInf = JsonConvert.DeserializeObject<Customer>(s);
 		}
     }
 }

@@ -7,6 +7,6 @@ namespace SELTARIX.Core.ViewModels {
 		
 		void refreshCategoryList(List<CategoryItem> Categories);
 		
-		void showArticlesUrl(string p);
+		void showArticlesUrl(string url);
 	}
 }

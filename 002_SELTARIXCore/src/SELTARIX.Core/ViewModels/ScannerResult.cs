@@ -26,8 +26,8 @@ namespace SELTARIX.Core.ViewModels
             List<ScannedItem> scannedItems = new List<ScannedItem>();
             try
             {
-                SQLiteConnection sqlHelper = NativeBridge.GetConnection(CACHE_DB_NAME);
-                scannedItems = sqlHelper.Table<ScannedItem>().ToList();
+                SQLiteConnection db = NativeBridge.GetConnection(CACHE_DB_NAME);
+                scannedItems = db.Table<ScannedItem>().ToList();
                 scannedItems.Sort(delegate(ScannedItem x, ScannedItem y)
                 {
                     if (x.ScanDate == null && y.ScanDate == null) return 0;

@@ -177,18 +177,17 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
                 SigningDetail = article.SigningDetail;
                 VariantSkus = article.VariantSkus;
 
-                var tmp = new MyUrl();
-                tmp.Url = article.WebShopLink;
-                tmp.UserAgent = "vd_android_app || Mozilla/5.0 (Linux; U; Android 2.3.5; nl-nl; GT-I9100 Build/GINGERBREAD) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile                                                      sari/533.1";
-                Url = tmp;
+                Url = new MyUrl
+                {
+                    Url = article.WebShopLink,
+                    UserAgent = "vd_android_app || Mozilla/5.0 (Linux; U; Android 2.3.5; nl-nl; GT-I9100 Build/GINGERBREAD) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile                                                      sari/533.1"
+                };
 
-                var tmpVari = (from v in article.ColorVariants
+                ColorVariants = (from v in article.ColorVariants
                                select new ArticleVariantDetailViewModel()
                                {
                                    Name = v.Name,ColorImage = v.ColorImage,VariantImage = v.VariantImage
                                }).ToList();
-                
-                ColorVariants = tmpVari;
             }
 
             if (inCache)
@@ -218,10 +217,11 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
         {
             if (string.IsNullOrEmpty(url) == false)
             {
-                var tmp = new MyUrl();
-                tmp.Url = url;
-                tmp.UserAgent = "vd_android_app || Mozilla/5.0 (Linux; U; Android 2.3.5; nl-nl; GT-I9100 Build/GINGERBREAD) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile                                                      sari/533.1";
-                Url = tmp;
+                Url = new MyUrl
+                {
+                    Url = url,
+                    UserAgent = "vd_android_app || Mozilla/5.0 (Linux; U; Android 2.3.5; nl-nl; GT-I9100 Build/GINGERBREAD) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile                                                      sari/533.1"
+                };
             }
 
         }

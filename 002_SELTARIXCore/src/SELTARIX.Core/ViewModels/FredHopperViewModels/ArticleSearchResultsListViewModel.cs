@@ -40,15 +40,15 @@ namespace SELTARIX.Core.ViewModels.FredHopperViewModels
             AsyncLoad(search, pageId);
         }
 
-        void AsyncLoad(string s, int p)
+        void AsyncLoad(string search, int pageId)
         {
-            s = Uri.EscapeDataString(s);
-            DbKey = string.Format("{0}_{1}", s, p);
-            if (p == 1)
+            search = Uri.EscapeDataString(search);
+            DbKey = string.Format("{0}_{1}", search, pageId);
+            if (pageId == 1)
             {
                 Articles = new List<ArticleDetailViewModel>();
             }
-            WebAsyncLoad(string.Format("{0}/{1}/1.5/SearchFredHopper?search={2}&page={3}&test={4}", "http://shopfinder.example/", "StoreService", s, p, false), LoadData, "", true);
+            WebAsyncLoad(string.Format("{0}/{1}/1.5/SearchFredHopper?search={2}&page={3}&test={4}", "http://shopfinder.example/", "StoreService", search, pageId, false), LoadData, "", true);
 		}
 
 

@@ -50,10 +50,10 @@ namespace SELTARIX.Core.ViewModels.MessageViewModels
         private void DownloadCallbackDelete(string deviceId)
         {
             //inline linq 
-            var selectedItems = Messages.Where(x1 => x1.IsSelected == true);
+            var selectedItems = Messages.Where(message => message.IsSelected == true);
             //get messageids
-            string messageIds = selectedItems.Aggregate("", (x1, x2) => x1 + (x1 == "" ? "" : ",") + x2.MessageId);
-            Messages = Messages.Where(x1 => x1.IsSelected == false).ToList();
+            string messageIds = selectedItems.Aggregate("", (ids, message) => ids + (ids == "" ? "" : ",") + message.MessageId);
+            Messages = Messages.Where(message => message.IsSelected == false).ToList();
             if (messageIds != "")
             {
                 string strUrl = String.Format("{0}/{1}/1.4/DeleteMessages?hash={2}&deviceToken={3}&lastSendDate={4:yyyy-MM-ddTHH:mm:ss}&test={5}&ids={6}", "http://service.example/", "StoreService", HashHelper.HashString(Configuration.HASH + deviceId), deviceId, DateTime.UtcNow, false, messageIds);
@@ -68,12 +68,12 @@ namespace SELTARIX.Core.ViewModels.MessageViewModels
                 PushMessages response = JsonConvert.DeserializeObject<PushMessages>(str);
 
                 //create list of messageviewmodel
-                Messages = response.Select(x1 => new MessageItemViewModel
+                Messages = response.Select(pushMessage => new MessageItemViewModel
                 {
-                    Message = x1.Message,
-                    MessageId = x1.MessageId,
-                    MessageType = x1.MessageType,
-                    SendDate = x1.SendDate,
+                    Message = pushMessage.Message,
+                    MessageId = pushMessage.MessageId,
+                    MessageType = pushMessage.MessageType,
+                    SendDate = pushMessage.SendDate,
                     IsSelected = false
                 }).ToList();
 
@@ -88,7 +88,7 @@ namespace SELTARIX.Core.ViewModels.MessageViewModels
         private string SelectedMessages()
         {
             System.Text.StringBuilder vActualText = new System.Text.StringBuilder();
-            foreach (var message in Messages.Where(x1 => x1.IsSelected == true))
+            foreach (var message in Messages.Where(item => item.IsSelected == true))
             {
                 vActualText.AppendLine(message.Message);
             }

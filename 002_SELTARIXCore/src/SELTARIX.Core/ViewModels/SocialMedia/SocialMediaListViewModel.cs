@@ -41,9 +41,9 @@ namespace SELTARIX.Core.ViewModels.SocialMedia
             DbKey = string.Format("static_social");
             WebAsyncLoad("http://locations.example/" + "/" + "StoreService" + "/1.5/SocialMediaLinks", (cb, key, shouldStore) =>
             {
-                var contacts = JsonConvert.DeserializeObject<SocialMediaLinks>(cb);
+                var links = JsonConvert.DeserializeObject<SocialMediaLinks>(cb);
 
-                SocialMediaItems = contacts.Select(socialmedia => new SocialMediaItemViewModel
+                SocialMediaItems = links.Select(socialmedia => new SocialMediaItemViewModel
                 {
                     Link = string.Format("http://{0}", socialmedia.Link),
                     Name = socialmedia.Name,

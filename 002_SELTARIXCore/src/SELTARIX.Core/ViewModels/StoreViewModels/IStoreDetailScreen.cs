@@ -4,6 +4,6 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels {
 	
 	public interface IStoreDetailScreen {
 		
-		void refreshStoreDetail(StoreDetail StoreList);
+		void refreshStoreDetail(StoreDetail storeDetail);
 	}
 }

@@ -68,8 +68,7 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
                 BrandName = retrievedBrand.BrandName;
                 BrandId = retrievedBrand.BrandId;
 
-                var websitesToBeMapped = retrievedBrand.Stores;
-                Stores = websitesToBeMapped.Select(store => new StoreItemViewModel
+                Stores = retrievedBrand.Stores.Select(store => new StoreItemViewModel
                 {
                     Id = store.Id,
                     Brand = store.Brand,
@@ -77,16 +76,13 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
                     ShopName = store.Name
                 }).ToList();
 
-                var temp = new List<MapItem>();
-                temp.AddRange(Stores.Select(place => new MapItem
+                MapItems = Stores.Select(place => new MapItem
                 {
                     Caption = place.ShopName,
                     Coordinate = place.Coordinate,
                     Type = place.Type,
                     IsVisible = true
-                }));
-
-                MapItems = temp;
+                }).ToList();
 
                 if (shouldStore)
                 {

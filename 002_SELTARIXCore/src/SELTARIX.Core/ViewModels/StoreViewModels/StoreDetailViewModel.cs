@@ -250,64 +250,64 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
                 {
                     return;
                 }
-                var contacts = JsonConvert.DeserializeObject<StoreDetail>(cb);
-                StoreId = contacts.Id;
-                Brand = contacts.Brand;
-                Name = contacts.Name;
-                Departments = contacts.Departments;
+                var store = JsonConvert.DeserializeObject<StoreDetail>(cb);
+                StoreId = store.Id;
+                Brand = store.Brand;
+                Name = store.Name;
+                Departments = store.Departments;
 
-                Street = contacts.Street;
-                StreetNumber = contacts.StreetNumber;
-                Postalcode = contacts.Postalcode;
-                City = contacts.City;
-                Province = contacts.Province;
+                Street = store.Street;
+                StreetNumber = store.StreetNumber;
+                Postalcode = store.Postalcode;
+                City = store.City;
+                Province = store.Province;
 
                 Coordinate = new GeoPoint
                 {
-                    Longitude = contacts.Longitude,
-                    Latitude = contacts.Latitude
+                    Longitude = store.Longitude,
+                    Latitude = store.Latitude
                 };
 
                 Monday = new Opening
                 {
-                    EndTime = contacts.MondayEnd,
-                    StartTime = contacts.MondayStart
+                    EndTime = store.MondayEnd,
+                    StartTime = store.MondayStart
                 };
                 Tuesday = new Opening
                 {
-                    EndTime = contacts.TuesdayEnd,
-                    StartTime = contacts.TuesdayStart
+                    EndTime = store.TuesdayEnd,
+                    StartTime = store.TuesdayStart
                 };
                 Wednesday = new Opening
                 {
-                    EndTime = contacts.WednesdayEnd,
-                    StartTime = contacts.WednesdayStart
+                    EndTime = store.WednesdayEnd,
+                    StartTime = store.WednesdayStart
                 };
                 Thursday = new Opening
                 {
-                    EndTime = contacts.ThursdayEnd,
-                    StartTime = contacts.ThursdayStart
+                    EndTime = store.ThursdayEnd,
+                    StartTime = store.ThursdayStart
                 };
                 Friday = new Opening
                 {
-                    EndTime = contacts.FridayEnd,
-                    StartTime = contacts.FridayStart
+                    EndTime = store.FridayEnd,
+                    StartTime = store.FridayStart
                 };
                 Saturday = new Opening
                 {
-                    EndTime = contacts.SaturdayEnd,
-                    StartTime = contacts.SaturdayStart
+                    EndTime = store.SaturdayEnd,
+                    StartTime = store.SaturdayStart
                 };
                 Sunday = new Opening
                 {
-                    EndTime = contacts.SundayEnd,
-                    StartTime = contacts.SundayStart
+                    EndTime = store.SundayEnd,
+                    StartTime = store.SundayStart
                 };
 
-                Notes = contacts.Notes;
-                PictureGuid = contacts.PictureGuid;
-                PictureName = contacts.PictureName;
-                Picture64 = contacts.Picture64;
+                Notes = store.Notes;
+                PictureGuid = store.PictureGuid;
+                PictureName = store.PictureName;
+                Picture64 = store.Picture64;
 
 
                 if (shouldStore)
@@ -317,7 +317,7 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
 
                 CenterMap = Constants.CenterOfHolland;
                 HasLoaded = true;
-                _currentScreen.refreshStoreDetail(contacts);
+                _currentScreen.refreshStoreDetail(store);
             }, DbKey, true);
         }
     }

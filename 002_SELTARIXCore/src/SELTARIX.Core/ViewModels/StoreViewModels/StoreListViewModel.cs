@@ -79,9 +79,8 @@ namespace SELTARIX.Core.ViewModels.StoreViewModels
         });
         return;
       }
-      var selectedTypeShop = TypeShop;
       List<MapItem> list = new List<MapItem>();
-      switch (selectedTypeShop)
+      switch (TypeShop)
       {
         case StoreItemViewModel.TypeShop.Unknown:
           list.AddRange(Stores.Select(store => new MapItem

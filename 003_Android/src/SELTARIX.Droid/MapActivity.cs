@@ -126,7 +126,7 @@ namespace SELTARIX.Droid
 			searchView.QueryTextSubmit += (sender, args) =>
 			{
 				var inputManager = (InputMethodManager)GetSystemService(Context.InputMethodService);
-				inputManager.HideSoftInputFromWindow(searchView.WindowToken, 0);
+				inputManager.HideSoftInputFromWindow(searchView.WindowToken, HideSoftInputFlags.None);
 
 				if (searchItem != null)
 					searchItem.CollapseActionView();

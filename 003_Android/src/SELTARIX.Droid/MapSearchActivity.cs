@@ -70,7 +70,7 @@ namespace SELTARIX.Droid
 			searchView.QueryTextSubmit += (sender, e) =>
 			{
 				var inputManager = (InputMethodManager)GetSystemService(Context.InputMethodService);
-				inputManager.HideSoftInputFromWindow(searchView.WindowToken, 0);
+				inputManager.HideSoftInputFromWindow(searchView.WindowToken, HideSoftInputFlags.None);
 				_query = e.Query;
 				
 				// Just need to refresh the stores list now.

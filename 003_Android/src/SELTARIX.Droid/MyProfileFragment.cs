@@ -155,7 +155,7 @@ namespace SELTARIX.Droid
 
             _addVIPCardButton.Click += (sender, e) =>
             {
-                Activity.StartActivityForResult(typeof(ScannerActivity), 1);
+                Activity.StartActivityForResult(typeof(ScannerActivity), MainActivity.ADD_VIP_CARD);
             };
 
             _residenceButton.Click += SectionHeaderClickedHandler;

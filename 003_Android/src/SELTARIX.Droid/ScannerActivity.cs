@@ -131,7 +131,7 @@ namespace SELTARIX.Droid
                         Toast.MakeText(this, string.Format(GetString(Resource.String.scanner_data_info_noresult), result.Text), ToastLength.Long).Show();
                         return;
                     }
-                    if (scan.BarcodeType == BarcodeType.GIFTCARD && scan.ResponseCode == 0)
+                    if (scan.BarcodeType == BarcodeType.GIFTCARD && scan.ResponseCode == BarcodeScanResponse.EnumResponseCodes.Succes)
                     {
                         Intent intent = new Intent(this, typeof(ScannedGiftCardActivity));
                         if ((scan.GiftCardResult != null))
@@ -155,7 +155,7 @@ namespace SELTARIX.Droid
                         }
                         StartActivity(intent);
                     }
-                    else if (scan.BarcodeType == BarcodeType.ARTICLE && scan.ResponseCode == 0)
+                    else if (scan.BarcodeType == BarcodeType.ARTICLE && scan.ResponseCode == BarcodeScanResponse.EnumResponseCodes.Succes)
                     {
                         if (scan.FredHopperResult.Articles.Count != 0) {
                             string strQuery = string.Format("{0}{1}", scan.FredHopperResult.SearchPage, result.Text);

@@ -227,7 +227,7 @@ namespace SELTARIX.Droid
 		public static ProgressDialog ShowStyledProgressDialog(Context context, string title, string message, bool boolCancelable)
 		{
 			int INT_DIALOG_STYLE = -1;
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 11)
+			if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
 				INT_DIALOG_STYLE = 3;
 
 			ProgressDialog oDialog = null;
@@ -298,7 +298,7 @@ namespace SELTARIX.Droid
         {
 
             int INT_DIALOG_STYLE = 5;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 11)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
                 INT_DIALOG_STYLE = 3;
             var dialog = new Android.App.AlertDialog.Builder(oContext, INT_DIALOG_STYLE);
             var dialogView = oContext.LayoutInflater.Inflate(Resource.Layout.MessageDialog, null);
@@ -326,7 +326,7 @@ namespace SELTARIX.Droid
         public static void ShowAlertAndClose(Activity oContext, string strTitle, string strText)
         {
             int INT_DIALOG_STYLE = 5;
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 11)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
                 INT_DIALOG_STYLE = 3;
 
             var dialog = new Android.App.AlertDialog.Builder(oContext, INT_DIALOG_STYLE);

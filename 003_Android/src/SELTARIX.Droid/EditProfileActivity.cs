@@ -154,19 +154,19 @@ namespace SELTARIX.Droid
 
 		public override bool OnOptionsItemSelected (IMenuItem item)
 		{
-			int menuItem = item.ItemId;
+			int itemId = item.ItemId;
 
-			if (menuItem == global::Android.Resource.Id.Home) {
+			if (itemId == global::Android.Resource.Id.Home) {
 				this.Finish ();
 				return true;
 			}
 
-			switch (menuItem) {
+			switch (itemId) {
 			case Resource.Id.saveButton:
-				bool response = new DataManager ().updateProfile (
+				bool success = new DataManager ().updateProfile (
 					CustomerSimple (CustomerData.customerInf), false, Utility.GetUniqueDeviceIDperUser (this));
 
-				if (response) {
+				if (success) {
 					Utility.ShowAlert (this, "Succes", "De wijzigingen zijn succesvol verwerkt.");
 				} else {
 					Utility.ShowAlert (this, "Fout", "Er is iets mis gegaan tijdens het wijzigen van jouw gegevens.");
@@ -221,7 +221,7 @@ namespace SELTARIX.Droid
 
 			string vipNumber = regCust.VIPCardNumber ?? "";
 
-			DateTime? dob = regCust.DateOfBirth == null ? null : (DateTime?)regCust.DateOfBirth;
+			DateTime? dob = regCust.DateOfBirth;
 
 			if (_titleMrCheckBox.Checked) {
 				regCust.Gender = Gender.MALE;
@@ -233,29 +233,29 @@ namespace SELTARIX.Droid
 			emailOptinTypeSMS = false,
 			emailOptinTypeMarketingEmail = false;
 
-			foreach (OptinEmail email in CustomerData.customerInf.AccountEmail.Optins) {
+			foreach (OptinEmail optin in CustomerData.customerInf.AccountEmail.Optins) {
 
-				switch (email.OptinType) {
+				switch (optin.OptinType) {
 				case OptinTypeEmail.MarketingEmail:
 					
-						emailOptinTypeMarketingEmail = email.Value;
+						emailOptinTypeMarketingEmail = optin.Value;
 						break;
 				case OptinTypeEmail.SMS:
 					
-						emailOptinTypeSMS = email.Value;
+						emailOptinTypeSMS = optin.Value;
 						break;
 				case OptinTypeEmail.Phone:
 					
-						emailOptinTypePhone = email.Value;
+						emailOptinTypePhone = optin.Value;
 						break;
 				}
 			}
 
 			string residenceHouseNumberExt;
 
-			residenceHouseNumberExt = _residenceHouseNumberExtEditText.Text != null ? _residenceHouseNumberExtEditText.Text : null;
+			residenceHouseNumberExt = _residenceHouseNumberExtEditText.Text;
 
-			Customer customerForPersist = new Customer {
+			return new Customer {
 
 				FirstName = _firstNameEditText.Text,
 				Infix = _infixEditText.Text,
@@ -363,8 +363,6 @@ namespace SELTARIX.Droid
 				DateOfBirth = dob
 
 			};
-
-			return customerForPersist;
 		}
 
 		static int ParseHouseNumber (EditText editText)

@@ -56,9 +56,9 @@ namespace SELTARIX.Droid
 
 		public override bool OnOptionsItemSelected (IMenuItem item)
 		{
-			int menuItem = item.ItemId;
+			int itemId = item.ItemId;
 
-			if (menuItem == global::Android.Resource.Id.Home) {
+			if (itemId == global::Android.Resource.Id.Home) {
 				this.Finish ();
 			}
 

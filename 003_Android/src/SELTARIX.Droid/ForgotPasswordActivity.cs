@@ -60,7 +60,7 @@ namespace SELTARIX.Droid
 			_button.Enabled = false;
 			_button.Text = GetString (Resource.String.forgotpassword_button_sending);
 
-			var t1 = new Task (() =>
+			var sendTask = new Task (() =>
 				{
 					// simulate call to server
 					System.Threading.Thread.Sleep (3000);
@@ -71,7 +71,7 @@ namespace SELTARIX.Droid
 							this.Finish ();
 						});
 				});
-			t1.Start ();
+			sendTask.Start ();
 		}
 	}
 }

@@ -90,9 +90,9 @@ namespace SELTARIX.Droid
 
 		public override bool OnOptionsItemSelected (IMenuItem item)
 		{
-			int menuItem = item.ItemId;
+			int itemId = item.ItemId;
 
-			if (menuItem == global::Android.Resource.Id.Home) {
+			if (itemId == global::Android.Resource.Id.Home) {
 				this.Finish ();
 				return true;
 			}
@@ -126,7 +126,7 @@ namespace SELTARIX.Droid
 			string password = _passwordEditText.Text;
 
 			// User clicked Login Button - attempt to contact server and login.
-			var t1 = new System.Threading.Tasks.Task (() => {
+			var loginTask = new System.Threading.Tasks.Task (() => {
 
 				//first register device
 				DataManager dataManager = new SELTARIX.Core.DataManager ();
@@ -187,7 +187,7 @@ namespace SELTARIX.Droid
 				}
 			});
 
-			t1.Start ();
+			loginTask.Start ();
 		}
 	}
 }

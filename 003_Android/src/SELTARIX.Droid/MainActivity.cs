@@ -134,16 +134,16 @@ namespace SELTARIX.Droid
 
 			public override View GetView (int position, View convertView, ViewGroup parent)
 			{
-				var item = convertView ?? _context.LayoutInflater.Inflate (Resource.Layout.DrawerMenuItem, null);
+				var view = convertView ?? _context.LayoutInflater.Inflate (Resource.Layout.DrawerMenuItem, null);
 				var menuItem = _items [position];
 
-				var titleTextView = item.FindViewById<TextView> (Resource.Id.title_text_view);
+				var titleTextView = view.FindViewById<TextView> (Resource.Id.title_text_view);
 				titleTextView.Text = menuItem.Title;
 				titleTextView.Typeface = Fonts.GetTypeface (_context, Resource.Drawable.MuseoSansRegular);
 
-				item.FindViewById<ImageView> (Resource.Id.icon_image_view).SetImageResource (menuItem.IconId);
-				SetMenuBadge (item, menuItem.BadgeNumber);
-				return item;
+				view.FindViewById<ImageView> (Resource.Id.icon_image_view).SetImageResource (menuItem.IconId);
+				SetMenuBadge (view, menuItem.BadgeNumber);
+				return view;
 			}
 		}
 
@@ -190,8 +190,8 @@ namespace SELTARIX.Droid
 			GcmClient.CheckManifest (this);
 			//Register for push notifications!!!
 			bool bRegistered = false;
-			string DEVICE_ID = Utility.GetStringPreference (this, "DEVICE_ID");
-			if(!string.IsNullOrEmpty(DEVICE_ID))
+			string deviceId = Utility.GetStringPreference (this, "DEVICE_ID");
+			if(!string.IsNullOrEmpty(deviceId))
 			{
 				bRegistered = true;
 			}
@@ -216,11 +216,11 @@ namespace SELTARIX.Droid
 
 
 			var baseViewModel = new BaseViewModel ();
-			var cj = baseViewModel.DbLoadCustomer ("login_data");
+			var loginData = baseViewModel.DbLoadCustomer ("login_data");
 			var custData = new CustomerData ();
 
-			if (cj != null) {
-				custData.Init (cj.JsonText);
+			if (loginData != null) {
+				custData.Init (loginData.JsonText);
 			}
 
 			if (SELTARIX.Core.ViewModels.CustomerData.customerInf != null) {
@@ -437,8 +437,7 @@ namespace SELTARIX.Droid
 			_rightMenu.Adapter = new MenuAdapter (this, menuItems);
 
 			if (loggedIn) {
-				long? np = CustomerData.customerInf.AirMilesSaldo;
-				if ((np.GetValueOrDefault() != 0L ? true : !np.HasValue)) {
+				if (CustomerData.customerInf.AirMilesSaldo != 0L) {
 					_rightMenuAirMilesContainer.Visibility = ViewStates.Visible;
 					_rightMenuAirMilesSaldoText.Text = string.Format ("{0:N0}", CustomerData.customerInf.AirMilesSaldo);
 				} else {
@@ -516,15 +515,15 @@ namespace SELTARIX.Droid
 			if (_activeFragment != null && _activeFragment.GetType().Equals (typeof(HomeFragment))) {
 				Finish ();
 			} else {
-				int numberOfParents = SupportFragmentManager.BackStackEntryCount;
-				if (numberOfParents <= 1) {
+				int backStackCount = SupportFragmentManager.BackStackEntryCount;
+				if (backStackCount <= 1) {
 					try
 					{
 						OnMenuClicked (_leftDrawer, 0, false);
 					}
 					catch(System.Exception exc) { Log.Warn (TAG, exc.Message); }
 				} 
-				else if (numberOfParents > 1) {
+				else if (backStackCount > 1) {
 					base.OnBackPressed ();
 				}
 			}
@@ -558,12 +557,11 @@ namespace SELTARIX.Droid
 						_supportFragments[fragmentType] = (Android.Support.V4.App.Fragment)Activator.CreateInstance (fragmentType);
 					}
 
-					if (oLastFragment == null || !((object) oLastFragment).GetType().Equals(fragmentType) ) {
+					if (oLastFragment == null || !oLastFragment.GetType().Equals(fragmentType) ) {
 						ShowFragment (_supportFragments [fragmentType], addToBackStack);
 					} 
 
-					var actionBarTitle = Utility.SetActionBarTitle (this, selectedItem.Title);
-					SupportActionBar.TitleFormatted = actionBarTitle;
+					SupportActionBar.TitleFormatted = Utility.SetActionBarTitle (this, selectedItem.Title);
 				}
 			} else if (fragmentType.IsSubclassOf (typeof(Android.App.Fragment))) {
 				if (!_fragments.ContainsKey (fragmentType)) {
@@ -571,8 +569,7 @@ namespace SELTARIX.Droid
 				}
 				ShowFragment (_fragments [fragmentType], addToBackStack);
 
-				var actionBarTitle = Utility.SetActionBarTitle (this, selectedItem.Title);
-				SupportActionBar.TitleFormatted = actionBarTitle;
+				SupportActionBar.TitleFormatted = Utility.SetActionBarTitle (this, selectedItem.Title);
 			} else {
 				StartActivity (new Intent (this, fragmentType));
 			}
@@ -677,7 +674,6 @@ namespace SELTARIX.Droid
 
 		public string checkCredentials()
 		{
-			var baseViewModel = new BaseViewModel();
 			var deviceId = Utility.GetUniqueDeviceIDperUser(this);
 			var oDataManager = new DataManager();
 			String sessiontoken = null;
@@ -711,7 +707,7 @@ namespace SELTARIX.Droid
 			return sessiontoken;
 		}
 
-		public void showArticlesUrl(string p)
+		public void showArticlesUrl(string url)
 		{
 		}
 

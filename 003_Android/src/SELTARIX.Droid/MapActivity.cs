@@ -209,8 +209,8 @@ namespace SELTARIX.Droid
 		{
 			RunOnUiThread(() =>
 				{
-					var bdVgo = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.VD));
-					var bdFk = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.DalroTro));
+					var vdIcon = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.VD));
+					var dalroTroIcon = BitmapDescriptorFactory.FromBitmap(getMarker(StoreItemViewModel.TypeShop.DalroTro));
 					var map = _mapFragment.Map;
 
 					foreach (var store in stores)
@@ -218,7 +218,7 @@ namespace SELTARIX.Droid
 						var options = new MarkerOptions();
 						options.SetPosition(new LatLng(store.Coordinate.Latitude, store.Coordinate.Longitude));
 						options.SetTitle(store.ShopName);
-						options.InvokeIcon(store.Type == StoreItemViewModel.TypeShop.VD ? bdVgo : bdFk);
+						options.InvokeIcon(store.Type == StoreItemViewModel.TypeShop.VD ? vdIcon : dalroTroIcon);
 
 						var marker = map.AddMarker(options);
 						_stores[marker.Id] = store;

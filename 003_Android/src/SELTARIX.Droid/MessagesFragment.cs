@@ -109,7 +109,7 @@ namespace SELTARIX.Droid
 			public override View GetView(int position, View convertView, ViewGroup parent)
 			{
 				var view = (ViewGroup)(convertView ??
-					((Activity)_fragment.Activity).LayoutInflater.Inflate(Resource.Layout.ListItemMessage, null));
+					_fragment.Activity.LayoutInflater.Inflate(Resource.Layout.ListItemMessage, null));
 
 				Fonts.ApplyCustomFonts(view);
 

@@ -19,15 +19,12 @@ namespace SELTARIX.Droid
 	{
 		public override View OnCreateView(LayoutInflater layoutInflater, ViewGroup viewGroup, Bundle bundle)
 		{
-			var sharedPref = this.Activity.GetSharedPreferences(Activity.PackageName, 
-            FileCreationMode.Private);
-
 			//Check de url om te kijken of de gebruiker is ingelogd of niet
-			String targetUrl = MainActivity.SharedInstance.checkCredentials();
+			String sessionToken = MainActivity.SharedInstance.checkCredentials();
 			
-			if (!String.IsNullOrEmpty(targetUrl)) 
+			if (!String.IsNullOrEmpty(sessionToken)) 
 			{                    
-				StartUrl = String.Format("{0}{1}&targetUrl=/account/orderhistory.jsf", "https://m.shop.example/silent/login.jsf?sessionToken=", targetUrl);
+				StartUrl = String.Format("{0}{1}&targetUrl=/account/orderhistory.jsf", "https://m.shop.example/silent/login.jsf?sessionToken=", sessionToken);
 			}
 				return base.OnCreateView(layoutInflater, viewGroup, bundle);
 		}

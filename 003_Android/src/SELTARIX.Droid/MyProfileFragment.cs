@@ -113,7 +113,7 @@ namespace SELTARIX.Droid
             _airMilesNumberValueText.Text = customer.AirMilesNumber == 0 ? "-" : customer.AirMilesNumber.ToString();
             _airMilesBalanceValueText.Text = customer.AirMilesSaldo == 0 ? "-" : customer.AirMilesSaldo.ToString();
 
-            _VIPNumberText.Text = String.IsNullOrEmpty(customer.VIPCardNumber) ? "-" : customer.VIPCardNumber.ToString();
+            _VIPNumberText.Text = String.IsNullOrEmpty(customer.VIPCardNumber) ? "-" : customer.VIPCardNumber;
             _salutationValueText.Text = customer.Gender.GetSalutation();
             _firstNameValueText.Text = customer.FirstName;
             _lastNameValueText.Text = customer.LastName;
@@ -162,7 +162,7 @@ namespace SELTARIX.Droid
             _invoiceAddressButton.Click += SectionHeaderClickedHandler;
             _deliveryAddressButton.Click += SectionHeaderClickedHandler;
 
-            _editButton.Click += (sender, ee) =>
+            _editButton.Click += (sender, e) =>
             {
 				StartActivity(new Intent(Activity, typeof(EditProfileActivity)));
             };

@@ -111,7 +111,7 @@ namespace SELTARIX.Droid
 			{
 				if (position < _items.Count)
 				{
-					var view = convertView ?? ((Activity)_fragment.Activity).LayoutInflater.Inflate(Resource.Layout.ListItemStyle, null);
+					var view = convertView ?? _fragment.Activity.LayoutInflater.Inflate(Resource.Layout.ListItemStyle, null);
 					var item = _items[position];
 					view.FindViewById<ImageView>(Resource.Id.ListItemStyle_Image).SetImageResource(item.DrawableID);
 
@@ -119,12 +119,12 @@ namespace SELTARIX.Droid
 				}
 				else if (position == _items.Count)
 				{
-					var view = convertView ?? ((Activity)_fragment.Activity).LayoutInflater.Inflate(Resource.Layout.ListItemAddNewStyle, null);
+					var view = convertView ?? _fragment.Activity.LayoutInflater.Inflate(Resource.Layout.ListItemAddNewStyle, null);
 
 					return view;
 				}
 
-				return convertView ?? ((Activity)_fragment.Activity).LayoutInflater.Inflate(Resource.Layout.ListItemEmptyStyle, null);
+				return convertView ?? _fragment.Activity.LayoutInflater.Inflate(Resource.Layout.ListItemEmptyStyle, null);
 			}
 		}
 		#endregion

@@ -86,10 +86,7 @@ namespace SELTARIX.Droid
                     oCustomer.Infix = _RegisterStep1Fragment._middleNameEditText.Text;
                     oCustomer.LastName = _RegisterStep1Fragment._lastNameEditText.Text;
 
-                    DateTime today = new DateTime(1970, 1, 1, 0, 0, 0);
-                    string sSortableDateTime = today.ToString("s");
-                    DateTime _sSortableDateTime = Convert.ToDateTime(sSortableDateTime);
-                    oCustomer.DateOfBirth = _sSortableDateTime;
+                    oCustomer.DateOfBirth = new DateTime(1970, 1, 1, 0, 0, 0);
 
                     int _houseNumber;
                     int.TryParse(_RegisterStep1Fragment._houseNumberEditText.Text, out _houseNumber);

@@ -45,14 +45,14 @@ namespace SELTARIX.Droid
 				
 				EditText[] arrEditText = { _emailAddressEditText, _repeatEmailAddressEditText, _passwordEditText, _repeatPasswordEditText };
 				
-				Android.Graphics.Color okayColor = new Android.Graphics.Color(255, 238, 231, 255);
+				Android.Graphics.Color warningBackgroundColor = new Android.Graphics.Color(255, 238, 231, 255);
 				Android.Graphics.Color warningColor = new Android.Graphics.Color(244, 69, 14, 255);
 				
 				for (int i = 0; i < arrEditText.Length; i++)
 				{
 					if (String.IsNullOrWhiteSpace(arrEditText[i].Text))
 					{
-						arrEditText[i].SetBackgroundColor(okayColor);
+						arrEditText[i].SetBackgroundColor(warningBackgroundColor);
 						arrEditText[i].SetTextColor(warningColor);
 						
 						boolFormDataComplete = false;
@@ -77,9 +77,9 @@ namespace SELTARIX.Droid
 				{
 					if (!ValidateEmail(_emailAddressEditText.Text))
 					{
-						_emailAddressEditText.SetBackgroundColor(okayColor);
+						_emailAddressEditText.SetBackgroundColor(warningBackgroundColor);
 						_emailAddressEditText.SetTextColor(warningColor);
-						_repeatEmailAddressEditText.SetBackgroundColor(okayColor);
+						_repeatEmailAddressEditText.SetBackgroundColor(warningBackgroundColor);
 						_repeatEmailAddressEditText.SetTextColor(warningColor);
 						
 						boolFormDataComplete = false;
@@ -94,9 +94,9 @@ namespace SELTARIX.Droid
 				}
 				if (!String.IsNullOrWhiteSpace(_emailAddressEditText.Text) && !String.IsNullOrWhiteSpace(_repeatEmailAddressEditText.Text) && !_emailAddressEditText.Text.Equals(_repeatEmailAddressEditText.Text))
 				{
-					_emailAddressEditText.SetBackgroundColor(okayColor);
+					_emailAddressEditText.SetBackgroundColor(warningBackgroundColor);
 					_emailAddressEditText.SetTextColor(warningColor);
-					_repeatEmailAddressEditText.SetBackgroundColor(okayColor);
+					_repeatEmailAddressEditText.SetBackgroundColor(warningBackgroundColor);
 					_repeatEmailAddressEditText.SetTextColor(warningColor);
 					
 					boolFormDataComplete = false;
@@ -105,9 +105,9 @@ namespace SELTARIX.Droid
 				}
 				if (!String.IsNullOrWhiteSpace(_passwordEditText.Text) && !String.IsNullOrWhiteSpace(_repeatPasswordEditText.Text) && !_passwordEditText.Text.Equals(_repeatPasswordEditText.Text))
 				{
-					_passwordEditText.SetBackgroundColor(okayColor);
+					_passwordEditText.SetBackgroundColor(warningBackgroundColor);
 					_passwordEditText.SetTextColor(warningColor);
-					_repeatPasswordEditText.SetBackgroundColor(okayColor);
+					_repeatPasswordEditText.SetBackgroundColor(warningBackgroundColor);
 					_repeatPasswordEditText.SetTextColor(warningColor);
 					
 					boolFormDataComplete = false;
@@ -118,9 +118,9 @@ namespace SELTARIX.Droid
 				}
 				if (!String.IsNullOrWhiteSpace(_passwordEditText.Text) && _passwordEditText.Text.Length < 6)
 				{
-					_passwordEditText.SetBackgroundColor(okayColor);
+					_passwordEditText.SetBackgroundColor(warningBackgroundColor);
 					_passwordEditText.SetTextColor(warningColor);
-					_repeatPasswordEditText.SetBackgroundColor(okayColor);
+					_repeatPasswordEditText.SetBackgroundColor(warningBackgroundColor);
 					_repeatPasswordEditText.SetTextColor(warningColor);
 					
 					if (boolPasswordMisMatch)

@@ -70,7 +70,7 @@ namespace SELTARIX.Droid
                     {
                         _validTillText.Text = DateTime.Parse(strValidTill, CultureInfo.CreateSpecificCulture("nl-NL")).ToString("d MMMM yyyy");
                     }
-                    catch (Exception _)
+                    catch (Exception)
                     {
                         _validTillText.Text = GetString(Resource.String.generic_unknown);
                     }
@@ -86,7 +86,7 @@ namespace SELTARIX.Droid
                     {
                         _scannedDateText.Text = string.Format("Gescand op {0} om {1}.", DateTime.Parse(strScanned, CultureInfo.CreateSpecificCulture("nl-NL")).ToString("d MMMM yyyy"), DateTime.Parse(strScanned, CultureInfo.CreateSpecificCulture("nl-NL")).ToString("HH:mm"));
                     }
-                    catch (Exception _)
+                    catch (Exception)
                     {
                         _scannedDateText.Text = GetString(Resource.String.generic_unknown);
                     }
@@ -100,7 +100,7 @@ namespace SELTARIX.Droid
                     {
                         _numberText.Text = strNumber;
                     }
-                    catch (Exception _)
+                    catch (Exception)
                     {
                         _numberText.Text = GetString(Resource.String.generic_unknown);
                     }

@@ -76,13 +76,13 @@ namespace SELTARIX.Droid
 
             scanFragment.UseCustomView = true;
 
-            var _customView = LayoutInflater.FromContext(this).Inflate(Resource.Layout.header_scanner_with_buttons, null);
-            _customView.FindViewById<ImageButton>(Resource.Id.info_button).Click += (sender, e) => {
-                var dialog = new Android.App.AlertDialog.Builder(this);
+            var overlayView = LayoutInflater.FromContext(this).Inflate(Resource.Layout.header_scanner_with_buttons, null);
+            overlayView.FindViewById<ImageButton>(Resource.Id.info_button).Click += (sender, e) => {
+                var builder = new Android.App.AlertDialog.Builder(this);
                 var customView = (ViewGroup)LayoutInflater.Inflate(Resource.Layout.dialog_scanner_info, null);
                 customView.ApplyCustomFonts();
-                dialog.SetView(customView);
-                var alertDialog = dialog.Create();
+                builder.SetView(customView);
+                var alertDialog = builder.Create();
 
                 var typeface = Fonts.GetTypeface(this, Resource.Id.font_baselinesmed);
                 customView.FindViewById<TextView>(Resource.Id.textView1).Typeface = (typeface);
@@ -96,13 +96,13 @@ namespace SELTARIX.Droid
 
                 alertDialog.Show();
             };
-            _customView.FindViewById<LinearLayout>(Resource.Id.manual_input_button).Click += (sender, e) => {
+            overlayView.FindViewById<LinearLayout>(Resource.Id.manual_input_button).Click += (sender, e) => {
                 StartActivity(new Intent(this, typeof(ManualCodeInputActivity)));
             };
-            _customView.FindViewById<LinearLayout>(Resource.Id.my_scans_button).Click += (sender, e) => {
+            overlayView.FindViewById<LinearLayout>(Resource.Id.my_scans_button).Click += (sender, e) => {
                 StartActivity(new Intent(this, typeof(RecentScansActivity)));
             };
-            scanFragment.CustomOverlayView = _customView;
+            scanFragment.CustomOverlayView = overlayView;
 
             SupportFragmentManager.BeginTransaction()
                 .Replace(Resource.Id.container, scanFragment)

@@ -47,9 +47,9 @@ namespace SELTARIX.Droid
                 case MainActivity.SearchType.Stores:
                     {
                         Finish();
-                        Intent i = new Intent(Intent.ActionSearch, null, this, typeof(MapSearchActivity));
-                        i.PutExtra("query", _query);
-                        this.StartActivity(i);
+                        Intent intent = new Intent(Intent.ActionSearch, null, this, typeof(MapSearchActivity));
+                        intent.PutExtra("query", _query);
+                        this.StartActivity(intent);
                     }
                     break;
             }

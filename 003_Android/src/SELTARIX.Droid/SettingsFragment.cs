@@ -98,13 +98,13 @@ namespace SELTARIX.Droid
 			_heartbeatSwitch.SetOnCheckedChangeListener (this);
 			_pushNotificationsSwitch.CheckedChange += delegate(object sender, CompoundButton.CheckedChangeEventArgs e) {
 
-				PushNotificationRegistrationService test = new PushNotificationRegistrationService();
+				PushNotificationRegistrationService registrationService = new PushNotificationRegistrationService();
 				if (e.IsChecked && _pushNotificationsSwitch.Pressed) {
-					test.RegisterAsync(Utility.GetUniqueDeviceIDperUser(this.Activity), "APNS", "2.0", HandleResponseMessage);
+					registrationService.RegisterAsync(Utility.GetUniqueDeviceIDperUser(this.Activity), "APNS", "2.0", HandleResponseMessage);
 				}
 				else {
 					if (_pushNotificationsSwitch.Pressed) {
-						test.UnRegisterAsync(Utility.GetUniqueDeviceIDperUser(this.Activity), "APNS", "2.0", HandleResponseMessage);
+						registrationService.UnRegisterAsync(Utility.GetUniqueDeviceIDperUser(this.Activity), "APNS", "2.0", HandleResponseMessage);
 					}
 				}
 
@@ -142,8 +142,8 @@ namespace SELTARIX.Droid
 
 		public void OnCheckedChanged (CompoundButton switchButtonView, bool isChecked)
 		{
-			DataManager createSvc = new DataManager();
-			var success = CustomerData.customerInf != null && createSvc.updateProfile(CustomerSimple(CustomerData.customerInf), (CustomerData.customerInf != null && !string.IsNullOrEmpty(CustomerData.customerInf.VIPCardNumber)), Utility.GetUniqueDeviceIDperUser(this.Activity));
+			DataManager dataManager = new DataManager();
+			var success = CustomerData.customerInf != null && dataManager.updateProfile(CustomerSimple(CustomerData.customerInf), (CustomerData.customerInf != null && !string.IsNullOrEmpty(CustomerData.customerInf.VIPCardNumber)), Utility.GetUniqueDeviceIDperUser(this.Activity));
 		    if (success)
 		    {
 		        Utility.ShowAlert(Activity, "Gewijzigd", "De instelling is succesvol gewijzigd.");
@@ -163,7 +163,7 @@ namespace SELTARIX.Droid
 				birthday = regCust.DateOfBirth.Value;
 			}
 
-			var customer = new Customer 
+			return new Customer 
 			{ 
 				FirstName = regCust.FirstName,
 				Infix = regCust.Infix,
@@ -245,7 +245,6 @@ namespace SELTARIX.Droid
 				DateOfBirth = birthday
 
 			};
-			return customer;
 		}
 	}
 }

@@ -59,7 +59,6 @@ namespace SELTARIX.Droid
 
             // Fix search text color, for some reason the v7 supports wont do it (set text color) but wont complain that the attribute does not exist
 	        Java.Lang.Class res_id = Java.Lang.Class.ForName("android.support.v7.appcompat.R$id");
-	        int _search_plate               = (int) res_id.GetField("search_plate").Get(res_id);
 	        int _search_src_text            = (int) res_id.GetField("search_src_text").Get(res_id);
 	        var _text = searchView.FindViewById(_search_src_text) as AutoCompleteTextView;
 	        _text.SetTextColor (Resources.GetColor (Android.Resource.Color.White));
@@ -131,15 +130,14 @@ namespace SELTARIX.Droid
 					button.SetImageDrawable (new Android.Graphics.Drawables.ColorDrawable (Activity.Resources.GetColor (Resource.Color.transparent)));
 					title.Visibility = ViewStates.Visible;
 
-					global::Android.Widget.RelativeLayout.LayoutParams p = (global::Android.Widget.RelativeLayout.LayoutParams)title.LayoutParameters;
-					global::Android.Widget.RelativeLayout parent = (global::Android.Widget.RelativeLayout)title.Parent;
+					global::Android.Widget.RelativeLayout.LayoutParams layoutParams = (global::Android.Widget.RelativeLayout.LayoutParams)title.LayoutParameters;
 
-					if  (p != null) {
-						p.AddRule (LayoutRules.CenterInParent);
-						p.RemoveRule (LayoutRules.AlignBottom);
-						p.RemoveRule (LayoutRules.AlignParentLeft);
-						p.BottomMargin = 0;
-						title.LayoutParameters = p;
+					if  (layoutParams != null) {
+						layoutParams.AddRule (LayoutRules.CenterInParent);
+						layoutParams.RemoveRule (LayoutRules.AlignBottom);
+						layoutParams.RemoveRule (LayoutRules.AlignParentLeft);
+						layoutParams.BottomMargin = 0;
+						title.LayoutParameters = layoutParams;
 						title.SetBackgroundColor (Android.Graphics.Color.Transparent);
 						title.SetTextColor (Resources.GetColor (Android.Resource.Color.White));
 					}
@@ -160,13 +158,13 @@ namespace SELTARIX.Droid
 						{
 							if (i == 0)
 							{
-								var view2 = (ViewGroup)Activity.LayoutInflater.Inflate(Resource.Layout.ShopLevel1ItemFullWidth, null);  
-								var layout = view2.FindViewById<ImageButton> (Resource.Id.button); 
-								var title = view2.FindViewById<TextView>(Resource.Id.title); 
+								var view = (ViewGroup)Activity.LayoutInflater.Inflate(Resource.Layout.ShopLevel1ItemFullWidth, null);  
+								var button = view.FindViewById<ImageButton> (Resource.Id.button); 
+								var title = view.FindViewById<TextView>(Resource.Id.title); 
 
-								layout.Click += ButtonClickedHandler;
-								SetCategory (layout, title, i);
-								_container.AddView (view2);
+								button.Click += ButtonClickedHandler;
+								SetCategory (button, title, i);
+								_container.AddView (view);
 							} 
 							else 
 							{
@@ -174,27 +172,27 @@ namespace SELTARIX.Droid
 							// last and last one
 							var view = (ViewGroup)Activity.LayoutInflater.Inflate(Resource.Layout.ShopLevel1ItemHalfWidth, null); 
 
-							var layout1 = view.FindViewById<ImageButton> (Resource.Id.button1); 
+							var button1 = view.FindViewById<ImageButton> (Resource.Id.button1); 
 							var title1 = view.FindViewById<TextView>(Resource.Id.title1); 
 
-							layout1.Click += ButtonClickedHandler;
-							SetCategory (layout1, title1, i * 2 - 1);
+							button1.Click += ButtonClickedHandler;
+							SetCategory (button1, title1, i * 2 - 1);
 
-							var layout2 = view.FindViewById<ImageButton> (Resource.Id.button2); 
+							var button2 = view.FindViewById<ImageButton> (Resource.Id.button2); 
 							var title2 = view.FindViewById<TextView>(Resource.Id.title2); 
 							// There are cases where 2 buttons are presente and cases where just 1 button exists
 							if (i * 2 < _categories.Count) 
 							{
 								title2.Visibility = ViewStates.Visible;
-								SetCategory (layout2, title2, i * 2);
-								layout2.Enabled = true;
-								layout2.Click += ButtonClickedHandler;
+								SetCategory (button2, title2, i * 2);
+								button2.Enabled = true;
+								button2.Click += ButtonClickedHandler;
 							} else 
 							{
 								title2.Visibility = ViewStates.Gone;
-								layout2.Tag = null;
-								layout2.Enabled = false;
-								layout2.SetImageDrawable (null);
+								button2.Tag = null;
+								button2.Enabled = false;
+								button2.SetImageDrawable (null);
 							}
 
 							_container.AddView(view);
@@ -211,7 +209,7 @@ namespace SELTARIX.Droid
 				});
 		}
 
-		public void showArticlesUrl(string p)
+		public void showArticlesUrl(string url)
 		{
 
 		}

@@ -55,17 +55,17 @@ namespace SELTARIX.Droid
 			shopMenuItem.SetActionView(Resource.Layout.icon_shopping_cart);
 
 			if (shopMenuItem.ActionView != null) {
-				var v = shopMenuItem.ActionView;
-				if (v != null) {
-					var rl  = v.FindViewById<RelativeLayout> (Resource.Id.shoppingCart_numberHolder);
-					if (rl != null) {
-						var numberText = rl.FindViewById<TextView> (Resource.Id.shoppingCart_number);
+				var actionView = shopMenuItem.ActionView;
+				if (actionView != null) {
+					var numberHolder  = actionView.FindViewById<RelativeLayout> (Resource.Id.shoppingCart_numberHolder);
+					if (numberHolder != null) {
+						var numberText = numberHolder.FindViewById<TextView> (Resource.Id.shoppingCart_number);
 						if (numberText != null) {
 							numberText.Text = ((MainActivity) Activity)._numberOfItemsInShoppingCart.ToString ();
 							if (((MainActivity) Activity)._numberOfItemsInShoppingCart > 0) {
-								rl.Visibility = ViewStates.Visible;
+								numberHolder.Visibility = ViewStates.Visible;
 							} else {
-								rl.Visibility = ViewStates.Invisible;
+								numberHolder.Visibility = ViewStates.Invisible;
 							}
 
 						}
@@ -78,11 +78,11 @@ namespace SELTARIX.Droid
 
 
 
-				var _ShoppingCartHolder = shopMenuItem.ActionView.FindViewById<RelativeLayout>(Resource.Id.actionbarDefault_shoppingCartHolder);
-				_ShoppingCartHolder.Click += (object sender, EventArgs e) => {
+				var shoppingCartHolder = shopMenuItem.ActionView.FindViewById<RelativeLayout>(Resource.Id.actionbarDefault_shoppingCartHolder);
+				shoppingCartHolder.Click += (object sender, EventArgs e) => {
 					var fragment = new ShoppingCartFragment();
 					((MainActivity) Activity).ShowFragment(fragment, true);
-					_ShoppingCartHolder.ClearFocus();
+					shoppingCartHolder.ClearFocus();
 				};
 			}
 

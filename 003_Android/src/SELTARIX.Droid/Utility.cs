@@ -259,17 +259,13 @@ namespace SELTARIX.Droid
 			ISharedPreferencesEditor oEditor = oSettings.Edit();
 			oEditor.PutString(strKey, strValue);
 
-			bool bResult = oEditor.Commit();
-
-			return bResult;
+			return oEditor.Commit();
 		}
 
 		public static string GetStringPreference(Context oContext, string strKey)
 		{
 			ISharedPreferences oSettings = oContext.GetSharedPreferences(oContext.PackageName, FileCreationMode.Private);
-			string strVal = oSettings.GetString(strKey, "");
-
-			return strVal;
+			return oSettings.GetString(strKey, "");
 		}
 
         public static bool DeleteStringPreference(Context oContext, string strKey)
@@ -278,9 +274,7 @@ namespace SELTARIX.Droid
             ISharedPreferencesEditor oEditor = oSettings.Edit();
             oEditor.Remove(strKey);
 
-            bool bResult = oEditor.Commit();
-
-            return bResult;
+            return oEditor.Commit();
         }
 
         public static string GetUniqueDeviceIDperUser(Context oContext)
@@ -379,9 +373,9 @@ namespace SELTARIX.Droid
                         {
                             if (lVouchers.FirstOrDefault() != null && lVouchers.FirstOrDefault().ValidTill != DateTime.MinValue && lVouchers.FirstOrDefault().ValidTill.ToUniversalTime() > DateTime.Now.ToUniversalTime())
                             {
-                                var intnt = new Intent(oActivity, typeof(VoucherActivity));
-                                intnt.PutExtra("PICTURE_URL", lVouchers.FirstOrDefault().PictureUrl);
-                                oActivity.StartActivity(intnt);
+                                var intent = new Intent(oActivity, typeof(VoucherActivity));
+                                intent.PutExtra("PICTURE_URL", lVouchers.FirstOrDefault().PictureUrl);
+                                oActivity.StartActivity(intent);
                             }
                             else
                             {
@@ -406,12 +400,12 @@ namespace SELTARIX.Droid
             string fontPath = "fonts/NewCenturySchlbkLTStd-Roman.otf";
             var font = new CustomTypeFaceSpan(oActivity, fontPath);
 
-            var s = new SpannableString(strTitle);
+            var styledTitle = new SpannableString(strTitle);
 
             // Set font to all text
-            s.SetSpan(font, 0, s.Length(), SpanTypes.ExclusiveExclusive);
+            styledTitle.SetSpan(font, 0, styledTitle.Length(), SpanTypes.ExclusiveExclusive);
 
-            return s;
+            return styledTitle;
         }
 
         public static void ShowInfoDialog(int intResId, Activity oActivity)

@@ -35,8 +35,8 @@ namespace SELTARIX.Droid
 
 			Utility.ConfigureActionBar(this, true);
 
-			var titl = GetString (Resource.String.voucher_activity_label);
-			SupportActionBar.TitleFormatted = Utility.SetActionBarTitle(this, titl);
+			var title = GetString (Resource.String.voucher_activity_label);
+			SupportActionBar.TitleFormatted = Utility.SetActionBarTitle(this, title);
 
 
 			if (Intent != null && !string.IsNullOrEmpty (Intent.GetStringExtra (PICTURE_URL))) {
